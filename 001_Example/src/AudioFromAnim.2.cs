@@ -4,7 +4,7 @@ using UnityEngine;
 /// Private methods that take an AudioClip can be called by name from Unity animation events.
 /// Renaming one detaches any event that names it.
 /// </summary>
-public class AudioFromAnim : MonoBehaviour
+public partial class AudioFromAnim : MonoBehaviour
 {
 	private AudioSource source;
 
@@ -24,11 +24,6 @@ public class AudioFromAnim : MonoBehaviour
 	private void ColderNorthWind2(AudioClip sound)
 	{
 		source.PlayOneShot(sound, Random.Range(0.2f, 0.3f));
-	}
-
-	public void PlayOnTouch(float volume)
-	{
-		source.PlayOneShot(source.clip, volume);
 	}
 
 	public void PlayOnTouchRandom(float min, float max)

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 
 
-public class AudioFromAnim : MonoBehaviour
+public partial class AudioFromAnim : MonoBehaviour
 {
     public GameObject mainCamera;
     public AudioClip sound, touchSound, soundAnimStart;

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using SA.Common.Pattern;
 
 /// <summary>
 /// Each character tile is one of these. Tapping an owned character selects it and moves on. Tapping

@@ -3,7 +3,7 @@ using SA.Common.Pattern;
 
 public class GoogleConnect : MonoBehaviour {
 
-    private Vector2 originalSize;
+    private Vector3 originalSize;
     public Material defaultMaterial;
     public Material grayMaterial;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SA.Common.Pattern;
 
 public class HowToPlay : MonoBehaviour {
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
+using SA.Common.Pattern;
 
 /// <summary>
 /// Level select button. Level 1 always opens and other levels open once unlocked. Otherwise a

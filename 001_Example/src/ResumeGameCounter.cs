@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using SA.Common.Pattern;
 
 /// <summary>
 /// Three-second countdown that ends a pause. It restores the time scale, grants brief

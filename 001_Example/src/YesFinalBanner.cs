@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Advertisements;
+using SA.Common.Pattern;
 
 /// <summary>
 /// Game-over offer button. On release it acts on the stored count of games played, then closes the
