@@ -31,6 +31,7 @@ namespace UnityEngine
         private static readonly List<Object> destroyQueue = new List<Object>();
         private static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         private static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
+        private static GameObject stage;
         private static int frame;
         private static bool resetting;
 
@@ -110,6 +111,39 @@ namespace UnityEngine
             prefab.isPrefab = true;
             roots.Remove(prefab);
             prefabs[path] = prefab;
+        }
+
+        /// <summary>A new object kept inactive, its scripts asleep, until Open puts it in the scene,
+        /// as scene data is laid out before the engine wakes it.</summary>
+        public static GameObject Stage(string name)
+        {
+            if (stage == null)
+            {
+                stage = new GameObject("(staged)");
+                stage.SetActive(false);
+            }
+            var go = new GameObject(name);
+            go.transform.parent = stage.transform;
+            return go;
+        }
+
+        /// <summary>The descendant at the path of child indices, made where missing.</summary>
+        public static GameObject Child(GameObject parent, params int[] path)
+        {
+            foreach (int index in path)
+            {
+                while (parent.transform.childCount <= index)
+                    new GameObject(parent.name + "/" + parent.transform.childCount).transform.parent = parent.transform;
+                parent = parent.transform.GetChild(index).gameObject;
+            }
+            return parent;
+        }
+
+        /// <summary>Puts staged objects in the scene: the engine wakes them (Awake, OnEnable) in order.</summary>
+        public static void Open(params GameObject[] objects)
+        {
+            foreach (GameObject go in objects)
+                go.transform.parent = null;
         }
 
         /// <summary>Raised by Reset, so stand-ins can clear the state they keep.</summary>
