@@ -67,7 +67,12 @@ public abstract class SceneTest
         return store;
     }
 
-    protected static void Tap(GameObject go) => Assert.True(Host.Tap(go), go.name + " took no tap");
+    /// <summary>A tap in the next frame, as a player's tap comes after what opened the button.</summary>
+    protected static void Tap(GameObject go)
+    {
+        Host.Step();
+        Assert.True(Host.Tap(go), go.name + " took no tap");
+    }
 
     protected static void Escape()
     {
