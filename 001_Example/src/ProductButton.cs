@@ -222,8 +222,8 @@ public class ProductButton : MonoBehaviour
         // which a four-hour wait never needs.
         total = left.Hours + "h, " + left.Minutes + "m, " + left.Seconds + "s";
 
-        // Equal to or past FinalTime counts as expired. Before that, the tick only recomputes the
-        // text.
+        // Equal to or past FinalTime counts as expired. Before that, the tick only shows the
+        // recomputed text.
         if (finalTime == startTime || startTime > finalTime)
         {
             GetComponent<BoxCollider2D>().enabled = true;
@@ -231,6 +231,10 @@ public class ProductButton : MonoBehaviour
             // Changes color to mark the difference
             transform.GetChild(1).GetComponent<SpriteRenderer>().color = new Color32(255, 255, 255, 255);
             transform.GetChild(2).GetComponent<EasyFontTextMesh>().FontColorTop = new Color32(255, 255, 255, 255);
+        }
+        else
+        {
+            transform.GetChild(2).GetComponent<EasyFontTextMesh>().Text = total;
         }
     }
 

@@ -45,6 +45,18 @@ public class SinglePlayerTests : SceneTest
         bar.levelSelect = levelSelect;
         bar.fadeOverBanner = fadeOverBanner;
         store.At(1).Add<CircleCollider2D>().enabled = false;
+        store.At(1).Add<AudioFromAnim>();
+        StoreBackButton storeBack = store.At(1).Add<StoreBackButton>();
+        storeBack.storeBanner = store.At(0);
+        storeBack.storeBlackSquare = blackSquare;
+        storeBack.characterSelect = characterSelect;
+        storeBack.levelSelect = levelSelect;
+        storeBack.backCharacter = characterSelect.At(0);
+        storeBack.backLevel = levelSelect.At(0);
+        storeBack.gradStore = gradStore;
+        storeBack.coinBar = coinBar;
+        storeBack.loreComponents = lore;
+        storeBack.fadeOverBanner = fadeOverBanner;
         maskParent.At(0, 0);
         maskParent.At(1, 0);
 
@@ -62,6 +74,7 @@ public class SinglePlayerTests : SceneTest
 
         characterSelect.At(4, 0);
         GameObject[] blockers = { characterSelect.At(0), characterSelect.At(6), coinBar };
+        bar.disableColliders = blockers;
         for (int id = 1; id <= 7; id++)
         {
             GameObject tile = Tile(id);
@@ -618,5 +631,64 @@ public class SinglePlayerTests : SceneTest
         Assert.Equal(scene, SceneManager.GetActiveScene().buildIndex);
         Assert.False(blackFade != null);
         Assert.Equal(4, Singleton<CharacterSingleton>.Instance.character.selected);
+    }
+
+    [Fact]
+    public void T1_TheCoinBarOpensTheStoreOverCharactersAndItsBackButtonGivesThemBack()
+    {
+        OpenMenus();
+        EnterCharacterSelect();
+        Tap(coinBar);
+        Assert.False(coinBar.Tappable() || characterSelect.At(0).Tappable() || characterSelect.Get<Animator>().enabled);
+        Assert.True(store.activeSelf && gradStore.activeSelf && store.At(0).Is("Grow") && fadeOverBanner.Is("Fade In") && blackSquare.Is("Fade In"));
+        Host.Run(0.35f);
+        Assert.True(store.Is("Grow", 1));
+        Assert.False(store.At(1).Tappable());
+        Host.Run(0.2f);
+        Assert.True(store.At(1).Tappable());
+
+        Tap(store.At(1));
+        Assert.False(store.At(1).Tappable() || store.Is("Grow", 1) || gradStore.Is("Fade In") || fadeOverBanner.Is("Fade In"));
+        Assert.True(characterSelect.At(0).Tappable() && characterSelect.At(6).Tappable() && characterSelect.Get<Animator>().enabled);
+        Host.Run(0.2f);
+        Assert.False(store.At(0).Is("Grow"));
+        Host.Run(0.2f);
+        Assert.False(store.activeSelf || gradStore.activeSelf);
+        Assert.True(coinBar.Tappable());
+    }
+
+    [Fact]
+    public void T1_OverLevelsTheStoreLocksTheLevelsAndEscapeGivesThemBack()
+    {
+        OpenMenus();
+        levelSelect.SetActive(true);
+        coinBar.SetActive(true);
+        Tap(coinBar);
+        Assert.False(levelSelect.At(0).Tappable() || levelSelect.Get<Animator>().enabled);
+        Host.Run(0.2f);
+        Assert.False(levelSelect.At(3).Tappable());
+        Host.Run(0.2f);
+        Escape();
+        Assert.True(levelSelect.Get<Animator>().enabled);
+        Assert.False(blackSquare.Is("Fade In") || store.At(1).Tappable());
+        Host.Run(0.4f);
+        Assert.False(store.activeSelf);
+        Assert.True(levelSelect.At(0).Tappable() && coinBar.Tappable());
+        Escape();
+        Assert.True(levelSelect.Get<Animator>().enabled);
+    }
+
+    [Fact]
+    public void T1_TheStoreOpenedFromTheLoreGivesTheLoreButtonsBack()
+    {
+        OpenMenus();
+        EnterCharacterSelect();
+        Tap(Tile(6));
+        Tap(lore.At(0, 10));
+        lore.At(0, 8).Get<BoxCollider2D>().enabled = false;
+        lore.At(1).Get<CircleCollider2D>().enabled = false;
+        Escape();
+        Assert.True(lore.At(0, 8).Tappable() && lore.At(1).Tappable());
+        Assert.False(characterSelect.At(0).Tappable());
     }
 }
