@@ -33,7 +33,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
         private static GameObject stage;
         private static int frame;
-        private static bool resetting;
+        private static bool resetting, loading;
 
         /// <summary>Runs one frame of dt real seconds (scaled by Time.timeScale for game time).</summary>
         public static void Step(float dt = FrameStep)
@@ -139,11 +139,17 @@ namespace UnityEngine
             return parent;
         }
 
-        /// <summary>Puts staged objects in the scene: the engine wakes them (Awake, OnEnable) in order.</summary>
+        /// <summary>Puts staged objects in the scene, all at once as a scene loads, so each can be
+        /// found before any wakes; then the engine wakes them (Awake, OnEnable) in order.</summary>
         public static void Open(params GameObject[] objects)
         {
+            loading = true;
             foreach (GameObject go in objects)
                 go.transform.parent = null;
+            loading = false;
+            foreach (GameObject go in objects)
+                if (go.activeInHierarchy)
+                    Activate(go);
         }
 
         /// <summary>Raised by Reset, so stand-ins can clear the state they keep.</summary>
@@ -170,6 +176,7 @@ namespace UnityEngine
             Time.timeAsDouble = Time.realtimeAsDouble = 0;
             PlayerPrefs.DeleteAll();
             Debug.logged.Clear();
+            AndroidJavaObject.calls.Clear();
             Application.Reset();
             Random.InitState(0);
             Resetting();
@@ -192,6 +199,8 @@ namespace UnityEngine
 
         internal static void OnActiveChanged(GameObject go, bool was)
         {
+            if (loading)
+                return;
             bool now = go.activeInHierarchy;
             if (!was && now)
                 Activate(go);
