@@ -15,7 +15,7 @@ public static class EncryptedPlayerPrefs
     public static event Action<string> OnItemPurchased = delegate { };
 
     private const string CurrencyKey = "coin_currency_ID";
-    private const string PrivateKey = "Kabusan_EncryptedPlayerPrefs";
+    private const string PrivateKey = "EncryptedPlayerPrefs.v1";
     private static Aes aes;
 
     public static void Init()

@@ -27,14 +27,9 @@ namespace SA.Common.Models
 {
     public class Error
     {
-        public readonly int Code;
         public readonly string Message;
 
-        public Error(int code, string message)
-        {
-            Code = code;
-            Message = message;
-        }
+        public Error(string message) => Message = message;
     }
 
     public class Result

@@ -24,7 +24,7 @@ public class GK_SavedGame
     public void LoadData()
     {
         Data = stored;
-        ActionDataLoaded(stored != null ? new GK_SaveDataLoaded(this, null) : new GK_SaveDataLoaded(this, new Error(2, "The save holds no data")));
+        ActionDataLoaded(stored != null ? new GK_SaveDataLoaded(this, null) : new GK_SaveDataLoaded(this, new Error("The save holds no data")));
     }
 }
 

@@ -35,15 +35,12 @@ public class GooglePlayManager : Singleton<GooglePlayManager>
 
 public enum UM_TimeSpan
 {
-    ALL_TIME,
-    WEEK,
-    TODAY
+    ALL_TIME
 }
 
 public enum UM_CollectionType
 {
-    GLOBAL,
-    FRIENDS
+    GLOBAL
 }
 
 public class UM_Score
@@ -53,14 +50,9 @@ public class UM_Score
 
 public class UM_Leaderboard
 {
-    public readonly string Id;
     private readonly long best;
 
-    public UM_Leaderboard(string id, long best)
-    {
-        Id = id;
-        this.best = best;
-    }
+    public UM_Leaderboard(long best) => this.best = best;
 
     public UM_Score GetCurrentPlayerScore(UM_TimeSpan timeSpan, UM_CollectionType collection) => new UM_Score { LongScore = best };
 }
@@ -95,7 +87,7 @@ public class UM_GameServiceManager : Singleton<UM_GameServiceManager>
         bestScores.TryGetValue(leaderboardId, out long best);
         if (connected)
             bestScores[leaderboardId] = best = Math.Max(best, score);
-        ActionScoreSubmitted(new UM_LeaderboardResult(new UM_Leaderboard(leaderboardId, best), connected ? null : new Error(1, "Not connected")));
+        ActionScoreSubmitted(new UM_LeaderboardResult(new UM_Leaderboard(best), connected ? null : new Error("Not connected")));
     }
 
     public float GetAchievementProgress(string id) => achievements.TryGetValue(id, out float progress) ? progress : 0f;

@@ -84,15 +84,12 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat,
-        Clamp
+        Clamp = 1
     }
 
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
+        Bilinear = 1
     }
 
     public class Texture : Object
@@ -104,8 +101,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public byte[] pixels;
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
@@ -120,7 +115,6 @@ namespace UnityEngine
                 ImageResult image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha);
                 width = image.Width;
                 height = image.Height;
-                pixels = image.Data;
                 return true;
             }
             catch (System.Exception)
@@ -282,8 +276,6 @@ namespace UnityEngine
             time = 0f;
             isPlaying = clip != null;
         }
-
-        public void Stop() => isPlaying = false;
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 

@@ -39,7 +39,6 @@ namespace UnityEngine
         public static void Step(float dt = FrameStep)
         {
             frame++;
-            Time.frameCount = frame;
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.timeAsDouble += Time.deltaTime;

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.timeAsDouble + time, repeat = repeatRate });
 

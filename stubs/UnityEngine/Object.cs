@@ -230,8 +230,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-
         /// <summary>An index past the end puts this transform last among its siblings.</summary>
         public void SetSiblingIndex(int index)
         {

@@ -12,16 +12,12 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime, unscaledDeltaTime;
         public static double timeAsDouble, realtimeAsDouble;
-        public static int frameCount;
 
         public static float time => (float)timeAsDouble;
-
-        public static float realtimeSinceStartup => (float)realtimeAsDouble;
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -44,11 +40,7 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => values.ContainsKey(key);
 
-        public static void DeleteKey(string key) => values.Remove(key);
-
         public static void DeleteAll() => values.Clear();
-
-        public static void Save() { }
     }
 
     public static class Random
@@ -66,11 +58,7 @@ namespace UnityEngine
 
     public enum LogType
     {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
+        Log = 3
     }
 
     public static class Debug
@@ -80,16 +68,13 @@ namespace UnityEngine
 
         public static void Log(object message) => logged.Add(message?.ToString());
 
-        public static void LogWarning(object message) => logged.Add(message?.ToString());
-
         public static void LogError(object message) => logged.Add(message?.ToString());
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
+        ReachableViaLocalAreaNetwork = 2
     }
 
     public static class Application
