@@ -12,6 +12,12 @@ public class BackUltimateMultiplayer : MonoBehaviour {
 	public GameObject glowInferior, menuGameMode;
 	public Animator blackFade;
 
+	void Start(){
+
+		originalSize = transform.localScale;
+
+	}//Start
+
 	IEnumerator MainMenuMultiplayer(){
 		// The 0.5 s wait lets the black fade, started in OnMouseUp, cover the screen before the
 		// menus swap.

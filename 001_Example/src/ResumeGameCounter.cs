@@ -79,7 +79,7 @@ public class ResumeGameCounter : MonoBehaviour
         gameLogic.invulnerabilty = true;
         gameLogic.StopCoroutine("InvulnerableTime");
         // Grants 3 units of invulnerability right after play restarts.
-        gameLogic.StartCoroutine(gameLogic.InvulnerableTime(3));
+        gameLogic.StartCoroutine("InvulnerableTime", 3f);
         for (int i = 0; i < livesGameObject.transform.childCount; i++)
         {
             livesGameObject.transform.GetChild(i).GetChild(0).GetComponent<Animator>().SetBool("Fade In", true);

@@ -4,6 +4,7 @@
 // object stops its coroutines; disabling the component does not. Invokes count scaled time.
 using System.Collections;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -29,11 +30,20 @@ namespace UnityEngine
             return coroutine;
         }
 
+        /// <summary>Starts the iterator method of that name; only such a start can be stopped by name.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Coroutine coroutine = StartCoroutine((IEnumerator)method.Invoke(this, new[] { value }));
+            if (coroutine != null)
+                coroutine.methodName = methodName;
+            return coroutine;
+        }
+
         public void StopCoroutine(IEnumerator routine) => Host.coroutines.RemoveAll(c => c.owner == this && c.routine == routine);
 
-        /// <summary>Stops only coroutines started by name, which the scripts never start, so a
-        /// coroutine started from an IEnumerator goes on.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>Stops the coroutines started by that name; one started from an IEnumerator goes on.</summary>
+        public void StopCoroutine(string methodName) => Host.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName);
 
         public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
 
@@ -53,6 +63,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal int frame;
         internal double scaledAt = double.NaN, realAt = double.NaN;
         internal bool endOfFrame;

@@ -380,6 +380,24 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void G5_ASecondResumeGivesAFullThreeSecondsOfInvulnerability()
+    {
+        BuildPause();
+        Tap(hud);
+        Tap(inPause.At(0));
+        Host.Run(3.1f);
+        Host.Run(1f);
+        Tap(hud);
+        inPause.At(0).Get<CircleCollider2D>().enabled = true;
+        Tap(inPause.At(0));
+        Host.Run(3.1f);
+        Host.Run(2.5f);
+        Assert.True(Logic.invulnerabilty);
+        Host.Run(0.6f);
+        Assert.False(Logic.invulnerabilty);
+    }
+
+    [Fact]
     public void G5_EscapePausesAndResumes_SlowMotionIsRememberedAndAKabuPowerKeepsItsScale()
     {
         BuildPause();

@@ -515,6 +515,7 @@ public class MultiplayerTests : SceneTest
         Tap(back);
         Assert.True(fade.Is("Fade"));
         Assert.False(back.Tappable());
+        Assert.Equal(Vector3.one, back.transform.localScale);
         Host.Run(0.55f);
         Assert.False(fade.Is("Fade"));
         Assert.True(script.glowInferior.Get<SpriteRenderer>().enabled && script.menuGameMode.activeSelf);
