@@ -41,7 +41,7 @@ public class StoreTests : SceneTest
         GameObject bar = Stage("Coin Bar");
         bar.Add<BoxCollider2D>();
         bar.Add<AudioFromAnim>();
-        bar.At(1).transform.localScale = bar.At(2).transform.localScale = Vector3.one;
+        bar.At(1).transform.localScale = bar.At(2).transform.localScale = new Vector3(2, 2, 2);
         CoinBarGamePlay gamePlay = bar.Add<CoinBarGamePlay>();
         gamePlay.store = store;
         gamePlay.advertisements = ads;
