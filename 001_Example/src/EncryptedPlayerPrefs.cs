@@ -35,12 +35,13 @@ public static class EncryptedPlayerPrefs
     /// <summary>A missing key reads as 0.</summary>
     public static int GetInt(string key)
     {
-        if (!HasKey(key))
+        string value = PlayerPrefs.GetString(Hash(key), null);
+        if (value == null)
         {
             return 0;
         }
         Init();
-        byte[] stored = Convert.FromBase64String(PlayerPrefs.GetString(Hash(key)));
+        byte[] stored = Convert.FromBase64String(value);
         byte[] plain = aes.DecryptCbc(stored.AsSpan(16), stored.AsSpan(0, 16));
         return int.Parse(Encoding.UTF8.GetString(plain));
     }

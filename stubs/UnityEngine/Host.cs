@@ -253,6 +253,17 @@ namespace UnityEngine
         /// the script has such a method.</summary>
         internal static bool Call(MonoBehaviour target, string name, object argument)
         {
+            MethodInfo method = Find(target, name, argument != null);
+            if (method == null)
+                return false;
+            Invoke(target, method, argument);
+            return true;
+        }
+
+        /// <summary>The script's method of that name, most derived first, preferring the one that
+        /// takes an argument exactly when there is one.</summary>
+        internal static MethodInfo Find(MonoBehaviour target, string name, bool withArgument)
+        {
             Type type = target.GetType();
             if (!methods.TryGetValue((type, name), out MethodInfo[] found))
             {
@@ -260,23 +271,27 @@ namespace UnityEngine
                 for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
                     list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                         .Where(m => m.Name == name && m.GetParameters().Length <= 1));
-                methods[(type, name)] = found = list.OrderBy(m => m.GetParameters().Length == (argument == null ? 0 : 1) ? 0 : 1).ToArray();
+                methods[(type, name)] = found = list.ToArray();
             }
-            if (found.Length == 0)
-                return false;
-            MethodInfo method = found[0];
+            return found.FirstOrDefault(m => m.GetParameters().Length == (withArgument ? 1 : 0)) ?? found.FirstOrDefault();
+        }
+
+        /// <summary>Invokes the method, rethrowing what it throws as itself (ignored while resetting).</summary>
+        internal static object Invoke(MonoBehaviour target, MethodInfo method, object argument)
+        {
             try
             {
-                method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { argument });
+                return method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { argument });
             }
             catch (TargetInvocationException e) when (!resetting)
             {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
             }
             catch (TargetInvocationException)
             {
+                return null;
             }
-            return true;
         }
 
         internal static void Advance(Coroutine coroutine)

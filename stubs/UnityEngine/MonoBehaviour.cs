@@ -4,7 +4,6 @@
 // object stops its coroutines; disabling the component does not. Invokes count scaled time.
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -33,8 +32,7 @@ namespace UnityEngine
         /// <summary>Starts the iterator method of that name; only such a start can be stopped by name.</summary>
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Coroutine coroutine = StartCoroutine((IEnumerator)method.Invoke(this, new[] { value }));
+            Coroutine coroutine = StartCoroutine((IEnumerator)Host.Invoke(this, Host.Find(this, methodName, true), value));
             if (coroutine != null)
                 coroutine.methodName = methodName;
             return coroutine;
