@@ -104,21 +104,22 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        /// <summary>Components of this object and its descendants that are active in the hierarchy.</summary>
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>Components of this object and its descendants that are active in the hierarchy,
+        /// or all of them with includeInactive.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            if (activeInHierarchy)
-                Collect(this, found);
+            if (includeInactive || activeInHierarchy)
+                Collect(this, found, includeInactive);
             return found.ToArray();
         }
 
-        private static void Collect<T>(GameObject go, List<T> found)
+        private static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
         {
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children.ToArray())
-                if (child.gameObject.activeSelf)
-                    Collect(child.gameObject, found);
+                if (includeInactive || child.gameObject.activeSelf)
+                    Collect(child.gameObject, found, includeInactive);
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);

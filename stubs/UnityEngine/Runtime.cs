@@ -86,15 +86,7 @@ namespace UnityEngine
 
         public static bool isEditor => false;
 
-        public static string persistentDataPath
-        {
-            get
-            {
-                string path = Path.Combine(Path.GetTempPath(), "unity-stand-in-" + Environment.ProcessId);
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
+        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "unity-stand-in-" + Environment.ProcessId);
 
         public static void OpenURL(string url) => openedURLs.Add(url);
 
@@ -103,7 +95,7 @@ namespace UnityEngine
         /// <summary>Writes a blank placeholder image in place of the frame, under persistentDataPath.</summary>
         public static void CaptureScreenshot(string filename)
         {
-            string path = Path.Combine(persistentDataPath, filename);
+            string path = Path.Combine(Directory.CreateDirectory(persistentDataPath).FullName, filename);
             File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
             screenshots.Add(path);
         }

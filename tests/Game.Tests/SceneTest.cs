@@ -47,7 +47,7 @@ public abstract class SceneTest
         GameObject[] roots = staged.ToArray();
         staged.Clear();
         foreach (GameObject root in roots)
-            foreach (Transform t in root.GetComponentsInAll<Transform>())
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
             {
                 if (t.GetComponent<Animator>() == null)
                     t.gameObject.AddComponent<Animator>();
@@ -106,9 +106,4 @@ public static class Build
     public static bool Tappable(this GameObject go) => go.GetComponents<Collider2D>().Any(c => c.enabled);
 
     public static string Text(this GameObject go) => go.GetComponent<EasyFontTextMesh>().Text;
-
-    /// <summary>Every component of the type in the tree, active or not.</summary>
-    public static T[] GetComponentsInAll<T>(this GameObject root) =>
-        root.GetComponents<T>().Concat(Enumerable.Range(0, root.transform.childCount)
-            .SelectMany(i => root.transform.GetChild(i).gameObject.GetComponentsInAll<T>())).ToArray();
 }
