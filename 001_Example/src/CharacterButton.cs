@@ -84,6 +84,7 @@ public class CharacterButton : MonoBehaviour
 				loreComponents.transform.GetChild(0).GetChild(1).GetComponent<EasyFontTextMesh>().Text = names[id - 1];
 				loreComponents.transform.GetChild(0).GetChild(2).GetComponent<EasyFontTextMesh>().Text = descriptions[id - 1];
 				loreComponents.transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<EasyFontTextMesh>().Text = pricesCharacter[id - 1].ToString();
+				loreComponents.transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
 				loreComponents.transform.GetChild(0).GetChild(4).gameObject.SetActive(true);
 				product.transform.GetChild(6).GetComponent<EasyFontTextMesh>().Text = pricesCharacter[id - 1].ToString();
 				GameObject gameObject = null;

@@ -103,8 +103,9 @@ public class StoreBackButton : MonoBehaviour
                     }
                     else if (levelSelect.activeSelf == true)
                     {
-                        // Level select gets its animator back here, while the character and lore
-                        // paths re-enable their own colliders instead.
+                        // Level select gets its animator back here, and its level buttons in
+                        // DisableParent, while the character and lore paths re-enable their own
+                        // colliders instead.
                         levelSelect.GetComponent<Animator>().enabled = true;
                         storeBlackSquare.GetComponent<Animator>().SetBool("Fade In", false);
                         gradStore.GetComponent<Animator>().SetBool("Fade In", false);
@@ -137,6 +138,8 @@ public class StoreBackButton : MonoBehaviour
                             }
                         }
                     }
+
+                    StartCoroutine(DeactivateStore());
                 }
                 else if (SceneManager.GetActiveScene().buildIndex == 3) // If we are in the scene multiplayer
                 {
@@ -209,6 +212,13 @@ public class StoreBackButton : MonoBehaviour
 
         coinBar.GetComponent<BoxCollider2D>().enabled = true;
         levelSelect.transform.GetChild(0).GetComponent<CircleCollider2D>().enabled = true;
+        for (int i = 0; i < levelSelect.transform.childCount; i++)
+        {
+            if (levelSelect.transform.GetChild(i).GetComponent<BoxCollider2D>() != null)
+            {
+                levelSelect.transform.GetChild(i).GetComponent<BoxCollider2D>().enabled = true;
+            }
+        }
 
         gradStore.SetActive(false);
         // Must stay last. Deactivating the parent also deactivates this object, which stops its
@@ -250,7 +260,6 @@ public class StoreBackButton : MonoBehaviour
     IEnumerator DeactivateStore()
     {
         yield return new WaitForSeconds(1f);
-        // Started only from the store scene branch of OnMouseUp.
         transform.parent.gameObject.SetActive(false);
     }
 

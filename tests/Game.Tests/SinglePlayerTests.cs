@@ -397,6 +397,12 @@ public class SinglePlayerTests : SceneTest
         Assert.False(lore.At(0, 10).activeSelf || lore.At(0, 3).activeSelf || lore.At(0, 4).activeSelf);
         Assert.True(lore.At(0, 0, 0).Is("Selected", 0));
         Assert.False(characterSelect.At(6).Tappable() || characterSelect.At(0).Tappable());
+
+        // A locked tile opened after Info shows the price again.
+        Escape();
+        Host.Run(0.35f);
+        Tap(Tile(5));
+        Assert.True(lore.At(0, 3).activeSelf && lore.At(0, 4).activeSelf && lore.At(0, 10).activeSelf);
     }
 
     [Fact]
@@ -673,7 +679,7 @@ public class SinglePlayerTests : SceneTest
         Assert.False(blackSquare.Is("Fade In") || store.At(1).Tappable());
         Host.Run(0.4f);
         Assert.False(store.activeSelf);
-        Assert.True(levelSelect.At(0).Tappable() && coinBar.Tappable());
+        Assert.True(levelSelect.At(0).Tappable() && levelSelect.At(3).Tappable() && coinBar.Tappable());
         Escape();
         Assert.True(levelSelect.Get<Animator>().enabled);
     }

@@ -68,6 +68,8 @@ public class StoreTests : SceneTest
         Escape();
         Assert.False(store.Is("Fade In") || store.At(1).Tappable());
         Assert.True(ads.At(1, 0).Tappable());
+        Host.Run(1.05f);
+        Assert.False(store.activeSelf);
     }
 
     [Fact]
