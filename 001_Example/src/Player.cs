@@ -17,7 +17,6 @@ public class Player : MonoBehaviour
 
     public void ActivatePowerUps()
     {
-        gameLogic.powerUp = true;
         switch (Singleton<CharacterSingleton>.Instance.character.selected)
         {
             case 1:

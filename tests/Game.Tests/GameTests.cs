@@ -250,10 +250,9 @@ public class GameTests : SceneTest
         Assert.Equal(0f, Time.timeScale);
         Host.Fire(events, "ResumeTime");
         Assert.Equal(slow, Time.timeScale);
-        Assert.True(Logic.powerUp && Logic.powerUpKabu);
-        Host.Fire(events, "ResumeEndPowerUp");
+        Assert.True(Logic.powerUpKabu);
+        Host.Run(20f);
         Assert.Equal(slow, Time.timeScale);
-        Logic.powerUp = false;
         Host.Fire(events, "ResumeEndPowerUp");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Logic.powerUpKabu);
@@ -283,9 +282,8 @@ public class GameTests : SceneTest
         Host.Run(3f);
         Assert.Equal(-2f, bean.transform.localPosition.x, 3);
         Assert.Equal(3, Logic.lives);
-        Logic.powerUp = false;
         Host.Fire(events, "ResumeEndPowerUp");
-        Assert.False(bean.wapoPower);
+        Assert.False(bean.wapoPower || Logic.wapoPower);
         Host.Step();
         Assert.Equal(2, Logic.lives);
     }
