@@ -96,7 +96,13 @@ public class PlayJoin : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
         selectCharacters.transform.GetChild(12).GetChild(0).GetComponent<Animator>().SetBool("Grow", true);
+        selectCharacters.transform.GetChild(14).gameObject.SetActive(true);
+        for (int i = 0; i < selectCharacters.transform.GetChild(14).childCount; i++)
+        {
+            selectCharacters.transform.GetChild(14).GetChild(i).GetComponent<Animator>().SetBool("Grow", true);
+        }
         backButtonPlayerSelect.GetComponent<BoxCollider2D>().enabled = true;
+        readyButton.GetComponent<BoxCollider2D>().enabled = true;
         nameText.interactable = true;
         codeNumber.interactable = true;
         

@@ -10,7 +10,7 @@ public class MultiplayerTests : SceneTest
 {
     static readonly int[] Prices = { 0, 100, 200, 350, 500, 750, 1000 };
 
-    GameObject modes, select, lobby, store, buyBanner, blackFade, gradStore, blackSquare, glow, moreMoney, notMoney, share;
+    GameObject modes, hostOrJoin, select, lobby, store, buyBanner, blackFade, gradStore, blackSquare, glow, moreMoney, notMoney, share;
     GameObject maskStrangers, maskFriends;
     InputField nameField, codeField;
 
@@ -23,6 +23,7 @@ public class MultiplayerTests : SceneTest
     void BuildMultiplayer()
     {
         modes = Stage("Mode Menu");
+        hostOrJoin = Stage("Host Or Join");
         select = Stage("Select Characters", false);
         lobby = Stage("Server Connection", false);
         store = Stage("Store", false);
@@ -56,11 +57,12 @@ public class MultiplayerTests : SceneTest
         strangers.playFriends = friends;
         strangers.selectCharacters = select;
         strangers.nameText = nameField;
-        PlayJoin join = Button(modes.At(4, 0), true).Add<PlayJoin>();
+        PlayJoin join = Button(hostOrJoin.At(1, 0), true).Add<PlayJoin>();
         join.maskStrangers = maskStrangers;
         join.maskFriends = maskFriends;
-        join.playHost = friends;
-        join.backButton = modes.At(3);
+        join.playHost = hostOrJoin.At(2);
+        hostOrJoin.At(2, 0);
+        join.backButton = hostOrJoin.At(0);
         join.blackBar = bar;
         join.selectCharacters = select;
         join.backButtonPlayerSelect = select.At(2);
@@ -72,7 +74,13 @@ public class MultiplayerTests : SceneTest
             select.At(path);
         foreach (int i in new[] { 3, 4, 11, 12, 13, 14 })
             select.At(i).SetActive(false);
-        Button(select.At(2), false).Add<BackSecondMultiplayer>();
+        BackSecondMultiplayer selectBack = Button(select.At(2), false).Add<BackSecondMultiplayer>();
+        selectBack.blackFade = blackFade;
+        selectBack.playStrangers = modes.At(1, 0);
+        selectBack.playJoin = hostOrJoin.At(1, 0);
+        selectBack.readyButton = Ready;
+        selectBack.nameText = nameField;
+        selectBack.codeNumber = codeField;
         select.At(9).Add<EasyFontTextMesh>();
         select.At(10).Add<EasyFontTextMesh>();
         for (int id = 1; id <= 7; id++)
@@ -210,15 +218,16 @@ public class MultiplayerTests : SceneTest
     public void P1_JoinBringsInCharacterSelectWithTheCodeFieldOnTheJoinPath()
     {
         OpenMultiplayer();
-        Assert.True(modes.Is("Font Fade In", 4, 0) && maskFriends.Is("Grow", 0) && modes.At(4, 0).Tappable());
-        Tap(modes.At(4, 0));
+        Assert.True(hostOrJoin.Is("Font Fade In", 1, 0) && maskFriends.Is("Grow", 0) && hostOrJoin.At(1, 0).Tappable());
+        Tap(hostOrJoin.At(1, 0));
         Assert.True(Ready.Get<ReadyButton>().startJoin && select.At(2).Get<BackSecondMultiplayer>().backJoin);
-        Assert.False(Ready.Get<ReadyButton>().startStranger || modes.At(4, 0).Tappable());
+        Assert.False(Ready.Get<ReadyButton>().startStranger || hostOrJoin.At(1, 0).Tappable());
         Host.Run(1.55f);
-        Assert.True(modes.activeSelf);
+        Assert.True(hostOrJoin.activeSelf);
         Host.Run(0.1f);
-        Assert.False(modes.activeSelf);
+        Assert.False(hostOrJoin.activeSelf);
         Assert.True(select.At(2).Tappable() && nameField.interactable && codeField.interactable);
+        Assert.True(select.At(14).activeSelf && select.Is("Grow", 14, 1) && Ready.Tappable());
         Assert.True(select.At(13).activeSelf && select.Is("Grow", 13, 1, 0) && Tile(1).Tappable());
     }
 
@@ -498,6 +507,55 @@ public class MultiplayerTests : SceneTest
         Assert.True(select.activeSelf && select.At(14).activeSelf && Ready.Tappable());
         Assert.Equal(host, select.At(4).activeSelf);
         Assert.Equal(host ? -3.23f : 0f, lobby.At(10).transform.localPosition.y);
+    }
+
+    /// <summary>A later choice after a return runs its own path: Ready leads to the lobby on it.</summary>
+    void AssertReadyReachesTheLobbyOn(GameObject choice, bool stranger)
+    {
+        Coins = 10;
+        Tap(choice);
+        Host.Run(2.2f);
+        Assert.True(select.activeSelf && Ready.Tappable() && select.At(2).Tappable());
+        Assert.Equal(!stranger, select.At(13).activeSelf && codeField.interactable);
+        Tap(Ready);
+        Host.Run(1.3f);
+        BackThirdMultiplayer back = lobby.At(0).Get<BackThirdMultiplayer>();
+        Assert.True(lobby.activeSelf);
+        Assert.Equal(new[] { stranger, !stranger }, new[] { back.backStranger, back.backJoin });
+    }
+
+    [Fact]
+    public void P5_BackFromCharacterSelectOnTheStrangerPathReturnsToTheModeScreen()
+    {
+        OpenMultiplayer();
+        hostOrJoin.SetActive(false);
+        Tap(modes.At(1, 0));
+        Host.Run(2.2f);
+        Tap(select.At(2));
+        Assert.True(blackFade.Is("Fade"));
+        Assert.False(select.At(2).Tappable() || select.At(2).Get<BackSecondMultiplayer>().backStranger || Ready.Get<ReadyButton>().startStranger);
+        Host.Run(0.55f);
+        Assert.False(blackFade.Is("Fade") || select.activeSelf || Ready.Tappable() || nameField.interactable);
+        Assert.True(modes.activeSelf && modes.At(2).activeSelf && modes.At(6).activeSelf && maskStrangers.activeSelf && maskFriends.activeSelf);
+        Assert.True(maskStrangers.Is("Grow", 0) && modes.Is("Font Fade In", 1, 0) && modes.At(1, 0).Tappable() && modes.At(0).Tappable());
+
+        hostOrJoin.SetActive(true);
+        AssertReadyReachesTheLobbyOn(hostOrJoin.At(1, 0), false);
+    }
+
+    [Fact]
+    public void P5_BackFromCharacterSelectOnTheJoinPathReturnsToTheHostOrJoinScreen()
+    {
+        OpenMultiplayer();
+        Tap(hostOrJoin.At(1, 0));
+        Host.Run(1.7f);
+        Tap(select.At(2));
+        Assert.False(select.At(2).Get<BackSecondMultiplayer>().backJoin || Ready.Get<ReadyButton>().startJoin);
+        Host.Run(0.55f);
+        Assert.False(select.activeSelf || select.At(13).activeSelf || codeField.interactable);
+        Assert.True(hostOrJoin.activeSelf && hostOrJoin.At(1, 0).Tappable() && hostOrJoin.Is("Font Fade In", 2, 0) && hostOrJoin.Is("Grow", 0));
+
+        AssertReadyReachesTheLobbyOn(modes.At(1, 0), true);
     }
 
     [Fact]
