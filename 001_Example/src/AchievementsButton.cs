@@ -13,11 +13,13 @@ public class AchievementsButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Gives the sign-in started by Connect a fixed second, then sets the Connect flag and opens
-	/// the achievements UI.
+	/// Gives the sign-in started by Connect a fixed second, then, once it has connected, sets the
+	/// Connect flag and opens the achievements UI.
 	/// </summary>
 	IEnumerator Achievements () {
 		yield return new WaitForSeconds(1.0f);
+		if (!GooglePlayConnection.Instance.IsConnected)
+			yield break;
 		PlayerPrefs.SetInt("Connect",1);
 		GooglePlayManager.Instance.ShowAchievementsUI();
 	}

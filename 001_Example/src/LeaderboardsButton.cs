@@ -12,11 +12,13 @@ public class LeaderboardsButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Gives the sign-in started by Connect a fixed second, then sets the Connect flag and opens
-	/// the leaderboards UI.
+	/// Gives the sign-in started by Connect a fixed second, then, once it has connected, sets the
+	/// Connect flag and opens the leaderboards UI.
 	/// </summary>
 	IEnumerator LeaderBoard () {
 		yield return new WaitForSeconds(1.0f);
+		if (!GooglePlayConnection.Instance.IsConnected)
+			yield break;
 		PlayerPrefs.SetInt("Connect",1);
 		GooglePlayManager.Instance.ShowLeaderBoardsUI();
 	}

@@ -34,7 +34,13 @@ public class OkPermission : MonoBehaviour
         homeShare.enabled = true;
         shareButton.GetComponent<CircleCollider2D>().enabled = true;
         noAds.enabled = true;
+        // The grant is read once the player has answered the permission dialog.
+        bool answered = false;
+        System.Action<AN_GrantPermissionsResult> onAnswer = answer => answered = true;
+        PermissionsManager.ActionPermissionsRequestCompleted += onAnswer;
         Singleton<PermissionsManager>.Instance.RequestPermissions(AN_Permission.WRITE_EXTERNAL_STORAGE);
+        while (!answered) yield return null;
+        PermissionsManager.ActionPermissionsRequestCompleted -= onAnswer;
         bool isGranted = PermissionsManager.IsPermissionGranted(AN_Permission.WRITE_EXTERNAL_STORAGE);
         // A screenshot is only taken when the check returns true and some network is reachable.
         // With no network an error dialog is shown; if the check returns false, nothing more

@@ -141,6 +141,8 @@ public class PlayButton : MonoBehaviour {
         // Select-mode colliders are enabled only here, 0.1 s after the panel becomes active.
         selectMode.transform.GetChild (0).GetComponent<CircleCollider2D> ().enabled = true;
 		selectMode.transform.GetChild (3).GetComponent<BoxCollider2D> ().enabled = true;
+		// Play takes taps again when the menu comes back.
+		GetComponent<CircleCollider2D> ().enabled = true;
 		// Coroutines stop when their object is deactivated, so this must stay the last step if
 		// this button sits under mainMenu.
 		mainMenu.SetActive (false);
@@ -179,11 +181,14 @@ public class PlayButton : MonoBehaviour {
 		// Restores the scale captured in Start before the Animator resumes.
 		this.transform.localScale = originalSize;
 		GetComponent<Animator> ().enabled = true;
+		// Off until the menu hides, so a second tap cannot start the change again.
+		GetComponent<CircleCollider2D> ().enabled = false;
 		StartCoroutine (EnterSelectMode ());
 		logo.GetComponent<CameraMove> ().MoveCamera ();
 	}
 
 	void OnDisable() {
+        UM_GameServiceManager.ActionScoreSubmitted -= ActionScoreSubmitted;
     }
 
 	void OnDestroy() {

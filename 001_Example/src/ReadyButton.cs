@@ -237,6 +237,8 @@ public class ReadyButton : MonoBehaviour {
 		serverConnection.transform.GetChild(0).GetComponent<BoxCollider2D>().enabled = true;
 		// Child 11's collider is enabled only after its Grow starts.
 		serverConnection.transform.GetChild(11).GetComponent<BoxCollider2D>().enabled = true;
+		// As in StrangerComponents, this stops this coroutine, so it must stay last.
+		transform.parent.gameObject.SetActive(false);
 
 
 	}

@@ -31,7 +31,7 @@ public class SelectModeBack : MonoBehaviour
     /// </summary>
     IEnumerator BacktoMainMenu()
     {
-        transform.parent.GetChild(3).GetComponent<BoxCollider2D>().enabled = true;
+        transform.parent.GetChild(3).GetComponent<BoxCollider2D>().enabled = false;
         transform.parent.GetChild(3).GetComponent<Animator>().SetBool("Font Fade In", false);
         transform.parent.GetChild(6).GetComponent<Animator>().SetBool("Font Fade In", false);
         transform.parent.GetChild(6).GetChild(0).GetComponent<Animator>().SetBool("Font Fade In", false);

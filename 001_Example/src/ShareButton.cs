@@ -31,9 +31,13 @@ public class ShareButton : MonoBehaviour {
         // Waiting for end of frame captures the fully rendered frame.
         yield return new WaitForEndOfFrame();
 
+        // The last share's file is removed only now, as the app it went to may still read it.
+        File.Delete(Application.persistentDataPath + "/Kabusan.jpeg");
         // A bare file name is saved under persistentDataPath on mobile, which is the path the URI
         // below points to.
         Application.CaptureScreenshot("Kabusan.jpeg");
+        // The file is written after the call returns, so the share waits until it is there.
+        while (!File.Exists(Application.persistentDataPath + "/Kabusan.jpeg")) yield return null;
          
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
@@ -51,8 +55,6 @@ public class ShareButton : MonoBehaviour {
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intentObject);
 
-        File.Delete(Application.persistentDataPath + "/Kabusan.jpeg");
-
         // This also ends any other coroutine running on this component.
         StopAllCoroutines();
     }
@@ -63,17 +65,22 @@ public class ShareButton : MonoBehaviour {
         transform.localScale *= 0.9f;
     }
 
-    void OnMouseUp()
+    IEnumerator OnMouseUp()
     {
         GetComponent<Animator>().enabled = true;
         transform.localScale = originalSize;
         GetComponent<AudioFromAnim>().PlayOnTouch(1);
 
         // A missing "GivePermission" key means the first tap: storage permission is requested, and
-        // sharing starts only if it reads as granted here and the device is online.
+        // sharing starts only if the player grants it and the device is online.
         if(PlayerPrefs.HasKey("GivePermission") == false)
         {
+            bool answered = false;
+            System.Action<AN_GrantPermissionsResult> onAnswer = answer => answered = true;
+            PermissionsManager.ActionPermissionsRequestCompleted += onAnswer;
             PermissionsManager.Instance.RequestPermissions(AN_Permission.WRITE_EXTERNAL_STORAGE);
+            while (!answered) yield return null;
+            PermissionsManager.ActionPermissionsRequestCompleted -= onAnswer;
             bool result = PermissionsManager.IsPermissionGranted(AN_Permission.WRITE_EXTERNAL_STORAGE);
             if(result == true)
             {

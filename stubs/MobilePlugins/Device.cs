@@ -1,6 +1,8 @@
 // Stand-in for the mobile plug-ins' device parts: the native dialogs (AndroidDialog,
 // AndroidMessage, IOSMessage), which are remembered instead of drawn; the permissions manager,
-// where a request grants the permission; the native logger; and the swipe directions.
+// where the player grants a request in the next frame; the native logger; and the swipe
+// directions.
+using System;
 using System.Collections.Generic;
 using SA.Common.Pattern;
 using UnityEngine;
@@ -50,11 +52,32 @@ public enum AN_Permission
     WRITE_EXTERNAL_STORAGE
 }
 
+public class AN_GrantPermissionsResult { }
+
 public class PermissionsManager : Singleton<PermissionsManager>
 {
-    private readonly HashSet<AN_Permission> granted = new HashSet<AN_Permission>();
+    /// <summary>Raised when the player has answered the permission dialog.</summary>
+    public static event Action<AN_GrantPermissionsResult> ActionPermissionsRequestCompleted = delegate { };
 
-    public void RequestPermissions(params AN_Permission[] permissions) => granted.UnionWith(permissions);
+    private readonly HashSet<AN_Permission> granted = new HashSet<AN_Permission>();
+    private readonly HashSet<AN_Permission> asked = new HashSet<AN_Permission>();
+
+    static PermissionsManager()
+    {
+        Host.Resetting += () => ActionPermissionsRequestCompleted = delegate { };
+    }
+
+    public void RequestPermissions(params AN_Permission[] permissions) => asked.UnionWith(permissions);
+
+    /// <summary>The player answers the dialog in the frame after the request, granting it.</summary>
+    private void Update()
+    {
+        if (asked.Count == 0)
+            return;
+        granted.UnionWith(asked);
+        asked.Clear();
+        ActionPermissionsRequestCompleted(new AN_GrantPermissionsResult());
+    }
 
     public static bool IsPermissionGranted(AN_Permission permission) => Instance.granted.Contains(permission);
 }

@@ -45,6 +45,7 @@ namespace UnityEngine
             Time.realtimeAsDouble += dt;
             keysUp = pendingKeys;
             pendingKeys = new HashSet<KeyCode>();
+            Application.WriteScreenshots();
 
             foreach (MonoBehaviour behaviour in LiveBehaviours())
                 if (behaviour.live && !behaviour.started)
@@ -249,14 +250,15 @@ namespace UnityEngine
             Call(behaviour, value ? "OnEnable" : "OnDisable", null);
         }
 
-        /// <summary>Calls an engine message or a method by name, at any visibility. Returns whether
-        /// the script has such a method.</summary>
+        /// <summary>Calls an engine message or a method by name, at any visibility; one written as a
+        /// coroutine runs as one. Returns whether the script has such a method.</summary>
         internal static bool Call(MonoBehaviour target, string name, object argument)
         {
             MethodInfo method = Find(target, name, argument != null);
             if (method == null)
                 return false;
-            Invoke(target, method, argument);
+            if (Invoke(target, method, argument) is System.Collections.IEnumerator routine)
+                target.StartCoroutine(routine);
             return true;
         }
 

@@ -86,18 +86,31 @@ namespace UnityEngine
 
         public static bool isEditor => false;
 
-        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "unity-stand-in-" + Environment.ProcessId);
+        private static string dataPath;
+
+        /// <summary>The app's data folder, which is always there on a device: made on first use.</summary>
+        public static string persistentDataPath =>
+            dataPath ??= Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "unity-stand-in-" + Environment.ProcessId)).FullName;
 
         public static void OpenURL(string url) => openedURLs.Add(url);
 
         public static void Quit() => quitRequested = true;
 
-        /// <summary>Writes a blank placeholder image in place of the frame, under persistentDataPath.</summary>
-        public static void CaptureScreenshot(string filename)
+        private static readonly List<string> capturing = new List<string>();
+
+        /// <summary>Writes a blank placeholder image in place of the frame, under persistentDataPath,
+        /// when the next frame starts: the engine writes the file after the call has returned.</summary>
+        public static void CaptureScreenshot(string filename) => capturing.Add(filename);
+
+        internal static void WriteScreenshots()
         {
-            string path = Path.Combine(Directory.CreateDirectory(persistentDataPath).FullName, filename);
-            File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
-            screenshots.Add(path);
+            foreach (string filename in capturing)
+            {
+                string path = Path.Combine(persistentDataPath, filename);
+                File.WriteAllBytes(path, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+                screenshots.Add(path);
+            }
+            capturing.Clear();
         }
 
         internal static void Reset()
@@ -105,6 +118,7 @@ namespace UnityEngine
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             openedURLs.Clear();
             screenshots.Clear();
+            capturing.Clear();
             quitRequested = false;
             SystemInfo.deviceModel = "Stand-in device";
         }

@@ -689,12 +689,14 @@ public class GameTests : SceneTest
         BuildShare();
         Tap(share);
         Assert.Empty(SharedIntent());
-        Host.Step();
+        // The player answers the permission dialog; the share starts once the screenshot is written.
+        for (int i = 0; i < 5 && SharedIntent().Length == 0; i++)
+            Host.Step();
         string path = Application.persistentDataPath + "/Kabusan.jpeg";
         Assert.Equal(new[] { "setAction android.content.Intent.ACTION_SEND", "putExtra android.content.Intent.EXTRA_STREAM android.net.Uri", "setType image/jpeg" }, SharedIntent());
         Assert.Equal("file:" + path, AndroidJavaObject.calls.Single(c => c.method == "parse").args[0]);
         Assert.Equal(new[] { Path.Combine(Application.persistentDataPath, "Kabusan.jpeg") }, Application.screenshots);
-        Assert.False(File.Exists(path));
+        Assert.True(File.Exists(path));
         Assert.Equal(1, PlayerPrefs.GetInt("GivePermission"));
 
         AndroidJavaObject.calls.Clear();
@@ -705,8 +707,20 @@ public class GameTests : SceneTest
         Assert.False(share.Tappable() || retryButton.Tappable());
         Tap(ok);
         Assert.False(ok.Tappable() || permission.Is("Grow", 0));
-        Host.Run(0.35f);
+        Host.Run(0.4f);
         Assert.True(share.Tappable() && retryButton.Tappable());
+        Assert.False(permission.activeSelf);
+        Assert.Equal(3, SharedIntent().Length);
+    }
+
+    [Fact]
+    public void G9_OkSharesOnceThePlayerGrantsAPermissionNotYetGiven()
+    {
+        PlayerPrefs.SetInt("GivePermission", 1);
+        BuildShare();
+        Tap(share);
+        Tap(ok);
+        Host.Run(0.4f);
         Assert.False(permission.activeSelf);
         Assert.Equal(3, SharedIntent().Length);
     }

@@ -99,7 +99,10 @@ public class MainMenuTests : SceneTest
         Assert.Equal(1, PlayerPrefs.GetInt("Connect"));
         Assert.True(GooglePlayConnection.Instance.IsConnected);
 
-        // The online best is below the stored score, so the handler sends the stored one.
+        // The online best is below the stored score, so the handler sends the stored one, once
+        // even after the menu was hidden and shown again.
+        mainMenu.SetActive(false);
+        mainMenu.SetActive(true);
         var answers = new System.Collections.Generic.List<long>();
         UM_GameServiceManager.ActionScoreSubmitted += r => answers.Add(r.Leaderboard.GetCurrentPlayerScore(UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore);
         UM_GameServiceManager.Instance.SubmitScore("Kabusan_MaxScore", 120);

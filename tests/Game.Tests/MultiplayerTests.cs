@@ -361,7 +361,7 @@ public class MultiplayerTests : SceneTest
         Assert.Equal(new[] { stranger, host, join }, new[] { back.backStranger, back.backHost, back.backJoin });
         Assert.Equal(host, lobby.At(11).activeSelf && lobby.At(11).Tappable());
         Assert.Equal(second, glow.Get<SpriteRenderer>().enabled);
-        Assert.Equal(!second && !host, !select.At(14).activeSelf);
+        Assert.Equal(!second, !select.At(14).activeSelf);
         Assert.Equal(second || join, !select.activeSelf);
         Assert.False(blackFade.Is("Fade"));
     }

@@ -259,6 +259,7 @@ public class SinglePlayerTests : SceneTest
         Assert.False(selectMode.activeSelf);
 
         selectMode.SetActive(true);
+        selectMode.At(3).Get<BoxCollider2D>().enabled = true;
         Tap(selectMode.At(3));
         Assert.False(selectMode.At(3).Tappable());
         Host.Run(0.15f);
