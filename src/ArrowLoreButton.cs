@@ -23,21 +23,21 @@ public class ArrowLoreButton : MonoBehaviour
 
 	private void Start()
 	{
-		originalSize = base.transform.localScale;
+		originalSize = transform.localScale;
 	}
 
 	private void OnMouseDown()
 	{
-		base.transform.localScale *= 0.9f;
+		transform.localScale *= 0.9f;
 	}
 
 	private void OnMouseUp()
 	{
-		base.transform.localScale = originalSize;
+		transform.localScale = originalSize;
 		GetComponent<AudioFromAnim>().PlayOnTouch(1f);
 		// The old preview is removed before the new one is made. Destroy is deferred to the end of
 		// the frame, so both exist briefly.
-		UnityEngine.Object.Destroy(base.transform.parent.GetChild(0).GetChild(0).gameObject);
+		UnityEngine.Object.Destroy(transform.parent.GetChild(0).GetChild(0).gameObject);
 		if (right)
 		{
 			idCharacter++;
@@ -48,52 +48,50 @@ public class ArrowLoreButton : MonoBehaviour
 			}
 			// Both arrows and the buy button get the new id, so the next press starts from the
 			// character now shown.
-			base.transform.parent.GetChild(8).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(9).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(10).GetComponent<LoreBuyButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(1).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().names[idCharacter - 1];
-			base.transform.parent.GetChild(2).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().descriptions[idCharacter - 1];
-			base.transform.parent.GetChild(3).GetChild(0).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
+			transform.parent.GetChild(8).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(9).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(10).GetComponent<LoreBuyButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(1).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().names[idCharacter - 1];
+			transform.parent.GetChild(2).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().descriptions[idCharacter - 1];
+			transform.parent.GetChild(3).GetChild(0).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
 			product.transform.GetChild(6).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
-			GameObject gameObject = null;
 			// The prefab path ends in the id, for example Character_3. If no such prefab exists
 			// under Resources, Load returns null and Instantiate fails.
-			gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), base.transform.parent.GetChild(0));
-			gameObject.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-			gameObject.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
+			GameObject preview = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), transform.parent.GetChild(0));
+			preview.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
+			preview.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
 			// Character 1 is treated as always owned. Price, child 4 and the buy button are
 			// hidden, and the preview is shown as selected.
 			if (idCharacter <= 1)
 			{
-				base.transform.parent.GetChild(3).gameObject.SetActive(false);
-				base.transform.parent.GetChild(4).gameObject.SetActive(false);
-				base.transform.parent.GetChild(10).gameObject.SetActive(false);
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
+				transform.parent.GetChild(3).gameObject.SetActive(false);
+				transform.parent.GetChild(4).gameObject.SetActive(false);
+				transform.parent.GetChild(10).gameObject.SetActive(false);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
 			}
 			else if (EncryptedPlayerPrefs.GetInt("char" + idCharacter) > 0)
 			{
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
-				base.transform.parent.GetChild(3).gameObject.SetActive(false);
-				base.transform.parent.GetChild(4).gameObject.SetActive(false);
-				base.transform.parent.GetChild(10).gameObject.SetActive(false);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
+				transform.parent.GetChild(3).gameObject.SetActive(false);
+				transform.parent.GetChild(4).gameObject.SetActive(false);
+				transform.parent.GetChild(10).gameObject.SetActive(false);
 			}
 			else
 			{
 				// For a locked character, the preview plays Unlocked but not Selected, and the buy
 				// controls are shown.
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				base.transform.parent.GetChild(3).gameObject.SetActive(true);
-				base.transform.parent.GetChild(4).gameObject.SetActive(true);
-				base.transform.parent.GetChild(10).gameObject.SetActive(true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				transform.parent.GetChild(3).gameObject.SetActive(true);
+				transform.parent.GetChild(4).gameObject.SetActive(true);
+				transform.parent.GetChild(10).gameObject.SetActive(true);
 			}
-			Transform[] componentsInChildren = gameObject.transform.GetChild(0).GetComponentsInChildren<Transform>();
-			foreach (Transform transform in componentsInChildren)
+			foreach (Transform part in preview.transform.GetChild(0).GetComponentsInChildren<Transform>())
 			{
 				// Every transform under the preview, including its root child, is moved to layer
 				// 0.
-				transform.gameObject.layer = 0;
+				part.gameObject.layer = 0;
 			}
 		}
 		else
@@ -104,44 +102,42 @@ public class ArrowLoreButton : MonoBehaviour
 			{
 				idCharacter = 7;
 			}
-			base.transform.parent.GetChild(8).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(9).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(10).GetComponent<LoreBuyButton>().idCharacter = idCharacter;
-			base.transform.parent.GetChild(1).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().names[idCharacter - 1];
-			base.transform.parent.GetChild(2).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().descriptions[idCharacter - 1];
-			base.transform.parent.GetChild(3).GetChild(0).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
+			transform.parent.GetChild(8).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(9).GetComponent<ArrowLoreButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(10).GetComponent<LoreBuyButton>().idCharacter = idCharacter;
+			transform.parent.GetChild(1).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().names[idCharacter - 1];
+			transform.parent.GetChild(2).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().descriptions[idCharacter - 1];
+			transform.parent.GetChild(3).GetChild(0).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
 			product.transform.GetChild(6).GetComponent<EasyFontTextMesh>().Text = characterButton.GetComponent<CharacterButton>().pricesCharacter[idCharacter - 1].ToString();
-			GameObject gameObject2 = null;
-			gameObject2 = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), base.transform.parent.GetChild(0));
-			gameObject2.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-			gameObject2.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
+			GameObject preview = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), transform.parent.GetChild(0));
+			preview.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
+			preview.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
 			if (idCharacter == 1)
 			{
-				base.transform.parent.GetChild(3).gameObject.SetActive(false);
-				base.transform.parent.GetChild(4).gameObject.SetActive(false);
-				base.transform.parent.GetChild(10).gameObject.SetActive(false);
-				gameObject2.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				gameObject2.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
+				transform.parent.GetChild(3).gameObject.SetActive(false);
+				transform.parent.GetChild(4).gameObject.SetActive(false);
+				transform.parent.GetChild(10).gameObject.SetActive(false);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
 			}
 			else if (EncryptedPlayerPrefs.GetInt("char" + idCharacter) > 0)
 			{
-				gameObject2.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				gameObject2.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
-				base.transform.parent.GetChild(3).gameObject.SetActive(false);
-				base.transform.parent.GetChild(4).gameObject.SetActive(false);
-				base.transform.parent.GetChild(10).gameObject.SetActive(false);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
+				transform.parent.GetChild(3).gameObject.SetActive(false);
+				transform.parent.GetChild(4).gameObject.SetActive(false);
+				transform.parent.GetChild(10).gameObject.SetActive(false);
 			}
 			else
 			{
-				gameObject2.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				base.transform.parent.GetChild(3).gameObject.SetActive(true);
-				base.transform.parent.GetChild(4).gameObject.SetActive(true);
-				base.transform.parent.GetChild(10).gameObject.SetActive(true);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				transform.parent.GetChild(3).gameObject.SetActive(true);
+				transform.parent.GetChild(4).gameObject.SetActive(true);
+				transform.parent.GetChild(10).gameObject.SetActive(true);
 			}
-			Transform[] componentsInChildren2 = gameObject2.transform.GetChild(0).GetComponentsInChildren<Transform>();
-			foreach (Transform transform2 in componentsInChildren2)
+			foreach (Transform part in preview.transform.GetChild(0).GetComponentsInChildren<Transform>())
 			{
-				transform2.gameObject.layer = 0;
+				part.gameObject.layer = 0;
 			}
 		}
 	}

@@ -11,7 +11,7 @@ public partial class AudioFromAnim : MonoBehaviour
 	private void Start()
 	{
 		// The source is cached in Start, so a call that runs before Start would find it null.
-		source = base.GetComponent<AudioSource>();
+		source = GetComponent<AudioSource>();
 	}
 
 	private void ColderNorthWind(AudioClip sound)

@@ -47,28 +47,28 @@ public class CharacterButton : MonoBehaviour
 
 	private void Start()
 	{
-		originalSize = base.transform.localScale;
+		originalSize = transform.localScale;
 	}
 
 	private void OnMouseDown()
 	{
-		base.transform.localScale *= 0.9f;
+		transform.localScale *= 0.9f;
 	}
 
 	private void OnMouseUp()
 	{
-		base.transform.localScale = originalSize;
+		transform.localScale = originalSize;
 		if (id != 1)
 		{
 			// A character counts as owned when its "char" + id pref is positive.
 			if (EncryptedPlayerPrefs.GetInt("char" + id) > 0)
 			{
 				Singleton<CharacterSingleton>.Instance.character.selected = id;
-				base.transform.GetChild(1).gameObject.SetActive(true);
+				transform.GetChild(1).gameObject.SetActive(true);
 				characterSelect.transform.GetChild(4).GetChild(0).GetComponent<Animator>().SetBool("Grow", false);
 				coinBar.transform.GetComponent<CoinBarMainMenu>().character = false;
 				StartCoroutine(FallfromScreen());
-				base.transform.GetChild(1).GetComponent<CameraMove>().MoveCamera();
+				transform.GetChild(1).GetComponent<CameraMove>().MoveCamera();
 			}
 			else
 			{
@@ -87,20 +87,18 @@ public class CharacterButton : MonoBehaviour
 				loreComponents.transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
 				loreComponents.transform.GetChild(0).GetChild(4).gameObject.SetActive(true);
 				product.transform.GetChild(6).GetComponent<EasyFontTextMesh>().Text = pricesCharacter[id - 1].ToString();
-				GameObject gameObject = null;
-				gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + id), loreComponents.transform.GetChild(0).GetChild(0));
-				gameObject.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-				gameObject.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
-				gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-				Transform[] componentsInChildren = gameObject.transform.GetChild(0).GetComponentsInChildren<Transform>();
-				foreach (Transform transform in componentsInChildren)
+				GameObject preview = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + id), loreComponents.transform.GetChild(0).GetChild(0));
+				preview.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
+				preview.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
+				preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+				foreach (Transform part in preview.transform.GetChild(0).GetComponentsInChildren<Transform>())
 				{
-					transform.gameObject.layer = 0;
+					part.gameObject.layer = 0;
 				}
 				// GetComponentsInChildren skips inactive objects, so only box colliders on active
 				// panel children are re-enabled.
-				BoxCollider2D[] componentsInChildren2 = loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>();
-				for (int j = 0; j < componentsInChildren2.Length; j++)
+				BoxCollider2D[] panelColliders = loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>();
+				for (int j = 0; j < panelColliders.Length; j++)
 				{
 					loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>()[j].enabled = true;
 				}
@@ -113,11 +111,11 @@ public class CharacterButton : MonoBehaviour
 		else
 		{
 			Singleton<CharacterSingleton>.Instance.character.selected = 1;
-			base.transform.GetChild(1).gameObject.SetActive(true);
+			transform.GetChild(1).gameObject.SetActive(true);
 			characterSelect.transform.GetChild(4).GetChild(0).GetComponent<Animator>().SetBool("Grow", false);
 			coinBar.transform.GetComponent<CoinBarMainMenu>().character = false;
 			coinBar.GetComponent<BoxCollider2D>().enabled = false;
-			base.transform.GetChild(1).GetComponent<CameraMove>().MoveCamera();
+			transform.GetChild(1).GetComponent<CameraMove>().MoveCamera();
 			StartCoroutine(FallfromScreen());
 		}
 		// This runs for every tap, owned or locked. The camera needs a second AudioSource, and

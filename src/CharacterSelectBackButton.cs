@@ -19,14 +19,14 @@ public class CharacterSelectBackButton : MonoBehaviour
 
 	private void Start()
 	{
-		originalSize = base.transform.localScale;
+		originalSize = transform.localScale;
 	}
 
 	private void Update()
 	{
 		// Escape works only while the screen is visible and both the lore panel and the store are
 		// closed. GetKeyUp is true for a single frame.
-		if (base.transform.parent.gameObject.activeSelf && !loreComponents.gameObject.activeSelf && !store.gameObject.activeSelf && Input.GetKeyUp(KeyCode.Escape))
+		if (transform.parent.gameObject.activeSelf && !loreComponents.gameObject.activeSelf && !store.gameObject.activeSelf && Input.GetKeyUp(KeyCode.Escape))
 		{
 			GetComponent<AudioFromAnim>().PlayOnTouch(1f);
 			StartCoroutine(BacktoSelectMode());
@@ -67,17 +67,17 @@ public class CharacterSelectBackButton : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		// Deactivating the parent also stops coroutines on this object, so this step must stay
 		// last.
-		base.transform.parent.gameObject.SetActive(false);
+		transform.parent.gameObject.SetActive(false);
 	}
 
 	private void OnMouseDown()
 	{
-		base.transform.localScale *= 0.9f;
+		transform.localScale *= 0.9f;
 	}
 
 	private void OnMouseUp()
 	{
-		base.transform.localScale = originalSize;
+		transform.localScale = originalSize;
 		StartCoroutine(BacktoSelectMode());
 	}
 }

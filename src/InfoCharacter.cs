@@ -20,7 +20,7 @@ public class InfoCharacter : MonoBehaviour
 
 	private void Start()
 	{
-		originalSize = base.transform.localScale;
+		originalSize = transform.localScale;
 	}
 
 	private void OnMouseDown()
@@ -28,12 +28,12 @@ public class InfoCharacter : MonoBehaviour
 		// The Animator is off while pressed so it cannot overwrite the 0.9 press shrink. It is
 		// re-enabled on release.
 		GetComponent<Animator>().enabled = false;
-		base.transform.localScale *= 0.9f;
+		transform.localScale *= 0.9f;
 	}
 
 	private void OnMouseUp()
 	{
-		base.transform.localScale = originalSize;
+		transform.localScale = originalSize;
 		GetComponent<Animator>().enabled = true;
 		characterSelect.GetComponent<Animator>().enabled = false;
 		// Unlike CharacterButton, this switches off both circle and box colliders on each object.
@@ -48,7 +48,7 @@ public class InfoCharacter : MonoBehaviour
 				disableColliders[i].GetComponent<BoxCollider2D>().enabled = false;
 			}
 		}
-		base.transform.localScale = originalSize;
+		transform.localScale = originalSize;
 		// Its own collider stays off so the panel cannot be opened twice while it is open.
 		GetComponent<CircleCollider2D>().enabled = false;
 		idCharacter = 1;
@@ -64,21 +64,19 @@ public class InfoCharacter : MonoBehaviour
 		loreComponents.transform.GetChild(0).GetChild(4).gameObject.SetActive(false);
 		loreComponents.transform.GetChild(0).GetChild(10).gameObject.SetActive(false);
 		loreComponents.transform.GetChild(0).GetChild(10).GetComponent<BoxCollider2D>().enabled = true;
-		GameObject gameObject = null;
-		gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), loreComponents.transform.GetChild(0).GetChild(0));
-		gameObject.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
-		gameObject.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
-		gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
-		gameObject.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
-		Transform[] componentsInChildren = gameObject.transform.GetChild(0).GetComponentsInChildren<Transform>();
-		foreach (Transform transform in componentsInChildren)
+		GameObject preview = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Gameplay/Characters/CharacterBuy/Character_" + idCharacter), loreComponents.transform.GetChild(0).GetChild(0));
+		preview.transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
+		preview.transform.GetChild(0).localPosition = new Vector3(0.01f, 0.4f, 0f);
+		preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Unlocked", true);
+		preview.transform.GetChild(0).GetComponent<Animator>().SetBool("Selected", true);
+		foreach (Transform part in preview.transform.GetChild(0).GetComponentsInChildren<Transform>())
 		{
-			transform.gameObject.layer = 0;
+			part.gameObject.layer = 0;
 		}
 		// Inactive children, such as the hidden buy button, are not returned here, so their
 		// colliders are left as they are.
-		BoxCollider2D[] componentsInChildren2 = loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>();
-		for (int k = 0; k < componentsInChildren2.Length; k++)
+		BoxCollider2D[] panelColliders = loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>();
+		for (int k = 0; k < panelColliders.Length; k++)
 		{
 			loreComponents.transform.GetChild(0).GetComponentsInChildren<BoxCollider2D>()[k].enabled = true;
 		}

@@ -26,46 +26,46 @@ namespace Soomla.Store.Example
 			storeAssets = GameObject.FindGameObjectWithTag("Store Window Assets");
 			if (EncryptedPlayerPrefs.GetInt("char2") > 0)
 			{
-				base.transform.GetChild(1).GetChild(1).GetChild(3)
+				transform.GetChild(1).GetChild(1).GetChild(3)
 					.gameObject.SetActive(false);
-				base.transform.GetChild(1).GetChild(1).GetChild(5)
+				transform.GetChild(1).GetChild(1).GetChild(5)
 					.gameObject.SetActive(false);
-				base.transform.GetChild(1).GetChild(1).GetChild(6)
+				transform.GetChild(1).GetChild(1).GetChild(6)
 					.gameObject.SetActive(false);
-				base.transform.GetChild(1).GetChild(1).GetChild(7)
+				transform.GetChild(1).GetChild(1).GetChild(7)
 					.gameObject.SetActive(false);
 			}
-			for (int i = 0; i < base.transform.GetChild(2).childCount; i++)
+			for (int i = 0; i < transform.GetChild(2).childCount; i++)
 			{
 				if (EncryptedPlayerPrefs.GetInt("char" + (i + 3)) > 0)
 				{
-					base.transform.GetChild(2).GetChild(i).GetChild(3)
+					transform.GetChild(2).GetChild(i).GetChild(3)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(2).GetChild(i).GetChild(5)
+					transform.GetChild(2).GetChild(i).GetChild(5)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(2).GetChild(i).GetChild(6)
+					transform.GetChild(2).GetChild(i).GetChild(6)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(2).GetChild(i).GetChild(7)
+					transform.GetChild(2).GetChild(i).GetChild(7)
 						.gameObject.SetActive(false);
 				}
 			}
-			for (int j = 0; j < base.transform.GetChild(3).childCount; j++)
+			for (int j = 0; j < transform.GetChild(3).childCount; j++)
 			{
 				if (EncryptedPlayerPrefs.GetInt("char" + (j + 6)) > 0)
 				{
-					base.transform.GetChild(3).GetChild(j).GetChild(3)
+					transform.GetChild(3).GetChild(j).GetChild(3)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(3).GetChild(j).GetChild(5)
+					transform.GetChild(3).GetChild(j).GetChild(5)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(3).GetChild(j).GetChild(6)
+					transform.GetChild(3).GetChild(j).GetChild(6)
 						.gameObject.SetActive(false);
-					base.transform.GetChild(3).GetChild(j).GetChild(7)
+					transform.GetChild(3).GetChild(j).GetChild(7)
 						.gameObject.SetActive(false);
 				}
 			}
 			// Awake runs only once per object, so these overlays reflect ownership at load. Later
 			// reactivation does not refresh them.
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 
 		/// <summary>
@@ -75,19 +75,19 @@ namespace Soomla.Store.Example
 		private void LevelSelectEnable()
 		{
 			levelSelect.SetActive(true);
-			base.transform.GetChild(1).GetChild(0).GetChild(1)
+			transform.GetChild(1).GetChild(0).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(1).GetChild(1).GetChild(1)
+			transform.GetChild(1).GetChild(1).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(2).GetChild(0).GetChild(1)
+			transform.GetChild(2).GetChild(0).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(2).GetChild(1).GetChild(1)
+			transform.GetChild(2).GetChild(1).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(2).GetChild(2).GetChild(1)
+			transform.GetChild(2).GetChild(2).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(3).GetChild(0).GetChild(1)
+			transform.GetChild(3).GetChild(0).GetChild(1)
 				.gameObject.SetActive(false);
-			base.transform.GetChild(3).GetChild(1).GetChild(1)
+			transform.GetChild(3).GetChild(1).GetChild(1)
 				.gameObject.SetActive(false);
 			levelSelect.GetComponent<Animator>().SetInteger("enter", 2);
 			levelSelect.transform.GetChild(7).GetChild(0).GetComponent<Animator>()
@@ -98,7 +98,7 @@ namespace Soomla.Store.Example
 
 		private void DeactivateCharacterSelect()
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 	}
 }
