@@ -7,7 +7,7 @@ public class BackgroundByteReader : MonoBehaviour
 
     [Header("Text Asset")]
     public TextAsset[] textures;
-    Texture2D space;
+    Texture2D background;
     List<int> levelsPurchased = new List<int>();
     void Awake()
     {
@@ -28,14 +28,14 @@ public class BackgroundByteReader : MonoBehaviour
         }
         // Create a texture. Texture size does not matter, since 
         // LoadImage will replace it with the incoming image size.
-        space = new Texture2D(576, 1024, TextureFormat.RGBA32, false);
+        background = new Texture2D(576, 1024, TextureFormat.RGBA32, false);
         // Levels are 1-based and textures are 0-based, so level 3 reads textures[2].
-        space.LoadImage(textures[levelsPurchased[UnityEngine.Random.Range(0, levelsPurchased.Count)] - 1].bytes);
-        space.wrapMode = TextureWrapMode.Clamp;
-        space.filterMode = FilterMode.Bilinear;
+        background.LoadImage(textures[levelsPurchased[UnityEngine.Random.Range(0, levelsPurchased.Count)] - 1].bytes);
+        background.wrapMode = TextureWrapMode.Clamp;
+        background.filterMode = FilterMode.Bilinear;
 
         // 250 pixels per unit, with the pivot at the center.
-        GetComponent<SpriteRenderer>().sprite = Sprite.Create(space, new Rect(0, 0, space.width, space.height), new Vector2(0.5f, 0.5f), 250);
+        GetComponent<SpriteRenderer>().sprite = Sprite.Create(background, new Rect(0, 0, background.width, background.height), new Vector2(0.5f, 0.5f), 250);
 
     }
 

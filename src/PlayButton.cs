@@ -65,16 +65,15 @@ public class PlayButton : MonoBehaviour {
         mainMenu.transform.GetChild(4).GetChild(0).GetChild(0).GetComponent<EasyFontTextMesh>().Text = EncryptedPlayerPrefs.GetInt("score").ToString();
     }
 
-    private void ActionScoreSubmitted(UM_LeaderboardResult obj) {
-		if(obj.IsSucceeded) {
+    private void ActionScoreSubmitted(UM_LeaderboardResult result) {
+		if(result.IsSucceeded) {
 
-			UM_Score scorek = obj.Leaderboard.GetCurrentPlayerScore(UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL);
+			UM_Score onlineScore = result.Leaderboard.GetCurrentPlayerScore(UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL);
 			// If the global all-time score is below the stored one, the stored score is
 			// resubmitted. Example: online 120 and stored 150 sends 150; an online 150 or higher
 			// sends nothing.
-			if (scorek.LongScore < EncryptedPlayerPrefs.GetInt ("score")) {
-				int keepSending = EncryptedPlayerPrefs.GetInt ("score");
-				Singleton<UM_GameServiceManager>.Instance.SubmitScore ("Kabusan_MaxScore", keepSending); 
+			if (onlineScore.LongScore < EncryptedPlayerPrefs.GetInt ("score")) {
+				Singleton<UM_GameServiceManager>.Instance.SubmitScore ("Kabusan_MaxScore", EncryptedPlayerPrefs.GetInt ("score")); 
 			} 
 		} 
 	}

@@ -13,7 +13,7 @@ public class QueuePlayers : MonoBehaviour
     void OnEnable()
     {
         // Runs only when either ready button has taken the stranger path.
-        if (readyButton.GetComponent<ReadyButton>().startStranger || readyButton2.GetComponent<ReadyButton>().startStranger)
+        if (readyButton.startStranger || readyButton2.startStranger)
         {
             // The instance is kept so StopSimulateFindGame stops this exact run; stopping applies
             // only after a search was started here.
