@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Play (build index 2): jobs G1 to G10.</summary>
+/// <summary>Play (build index 2).</summary>
 public class GameTests : SceneTest
 {
     GameObject logic, player, coinBar;
@@ -62,7 +62,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_ABeanFallsWithAGrowingShadowAndItsLandingCostsOneLife()
+    public void ABeanFallsWithAGrowingShadowAndItsLandingCostsOneLife()
     {
         BuildRound();
         Bean bean = AddBean(0);
@@ -96,7 +96,7 @@ public class GameTests : SceneTest
     [InlineData(false, "ConvertToCandy", false, 3)]
     [InlineData(false, "ConvertToBrain", false, 2)]
     [InlineData(false, null, true, 3)]
-    public void G1_NoLifeIsLostInTheTutorialForACandyOrWhileInvulnerable(bool tutorial, string convert, bool invulnerable, int lives)
+    public void NoLifeIsLostInTheTutorialForACandyOrWhileInvulnerable(bool tutorial, string convert, bool invulnerable, int lives)
     {
         PlayerPrefs.SetInt("Tutorial", tutorial ? 0 : 1);
         BuildRound();
@@ -115,7 +115,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_TheBottomSendsEachTagItsMessage()
+    public void TheBottomSendsEachTagItsMessage()
     {
         BuildRound();
         Bean bean = AddBean(0);
@@ -154,7 +154,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_ACoinFallsBurstsAndHidesWhenItsParticlesEnd_ACaughtCoinAddsToTheBar()
+    public void ACoinFallsBurstsAndHidesWhenItsParticlesEnd_ACaughtCoinAddsToTheBar()
     {
         Coins = 998;
         BuildRound();
@@ -203,7 +203,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G3_AThistleLandsAndItsDeathCountsItOffBurstsAndHidesIt()
+    public void AThistleLandsAndItsDeathCountsItOffBurstsAndHidesIt()
     {
         BuildRound();
         GameObject thistle = AddThistle();
@@ -240,7 +240,7 @@ public class GameTests : SceneTest
     [Theory]
     [InlineData(1, 0.7f)]
     [InlineData(2, 0.6f)]
-    public void G4_ThePowerUpEventsStopTimeThenSlowItForTheFirstCharacters(int character, float slow)
+    public void ThePowerUpEventsStopTimeThenSlowItForTheFirstCharacters(int character, float slow)
     {
         Singleton<CharacterSingleton>.Instance.character.selected = character;
         BuildRound();
@@ -264,7 +264,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G4_TheThirdCharactersPowerDrawsTheBeansToThePlayer_PausedTimeStaysStopped()
+    public void TheThirdCharactersPowerDrawsTheBeansToThePlayer_PausedTimeStaysStopped()
     {
         Singleton<CharacterSingleton>.Instance.character.selected = 3;
         BuildRound();
@@ -341,7 +341,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_PauseStopsTimeAndShowsTheMenu_ResumeCountsDownInRealTime()
+    public void PauseStopsTimeAndShowsTheMenu_ResumeCountsDownInRealTime()
     {
         BuildPause();
         Time.timeScale = 0.8f;
@@ -378,7 +378,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_ASecondResumeGivesAFullThreeSecondsOfInvulnerability()
+    public void ASecondResumeGivesAFullThreeSecondsOfInvulnerability()
     {
         BuildPause();
         Tap(hud);
@@ -396,7 +396,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_EscapePausesAndResumes_SlowMotionIsRememberedAndAKabuPowerKeepsItsScale()
+    public void EscapePausesAndResumes_SlowMotionIsRememberedAndAKabuPowerKeepsItsScale()
     {
         BuildPause();
         Time.timeScale = 0.5f;
@@ -468,7 +468,7 @@ public class GameTests : SceneTest
     [InlineData(3, 10)]
     [InlineData(4, 25)]
     [InlineData(5, 50)]
-    public void G6_APaidContinueTakesItsPriceOnceAndGivesThreeLives(int mode, int price)
+    public void APaidContinueTakesItsPriceOnceAndGivesThreeLives(int mode, int price)
     {
         Coins = price + 1;
         BuildContinue(mode);
@@ -482,7 +482,7 @@ public class GameTests : SceneTest
     [Theory]
     [InlineData(3, 10)]
     [InlineData(5, 50)]
-    public void G6_TooFewCoinsOpenTheStoreAndTakeNothing(int mode, int price)
+    public void TooFewCoinsOpenTheStoreAndTakeNothing(int mode, int price)
     {
         Coins = price - 1;
         BuildContinue(mode);
@@ -498,7 +498,7 @@ public class GameTests : SceneTest
     [Theory]
     [InlineData(ShowResult.Finished, true)]
     [InlineData(ShowResult.Skipped, false)]
-    public void G6_TheAdContinueGivesLivesOnlyForAFinishedAd(ShowResult result, bool continued)
+    public void TheAdContinueGivesLivesOnlyForAFinishedAd(ShowResult result, bool continued)
     {
         BuildContinue(1);
         Tap(yes);
@@ -512,7 +512,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_TheFreeContinueGivesThreeLives()
+    public void TheFreeContinueGivesThreeLives()
     {
         BuildContinue(2);
         Tap(yes);
@@ -557,7 +557,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_TheOfferTriesTheCharacterAndClosesTheBanner()
+    public void TheOfferTriesTheCharacterAndClosesTheBanner()
     {
         PlayerPrefs.SetInt("GamePlayed", 8);
         BuildFinalBanner();
@@ -579,7 +579,7 @@ public class GameTests : SceneTest
     [InlineData(4, false, null, "market://details?id=com.example.kabusan")]
     [InlineData(16, false, "herox3_pack_id", null)]
     [InlineData(32, false, "NoMoreAds", null)]
-    public void G7_EachGameCountMakesItsOffer(int played, bool promo, string granted, string url)
+    public void EachGameCountMakesItsOffer(int played, bool promo, string granted, string url)
     {
         PlayerPrefs.SetInt("GamePlayed", played);
         foreach (string id in new[] { "promo_pack_id", "char5_id", "herox3_pack_id", "nomoreads_id" })
@@ -596,7 +596,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_NoClosesTheFinalBannerAndGivesTheGameOverButtonsBack()
+    public void NoClosesTheFinalBannerAndGivesTheGameOverButtonsBack()
     {
         BuildFinalBanner();
         Time.timeScale = 0f;
@@ -613,7 +613,7 @@ public class GameTests : SceneTest
     [Theory]
     [InlineData(false, 2)]
     [InlineData(true, 1)]
-    public void G8_RetryFadesIntoTheGameAgainAndHomeFadesToTheMenu(bool home, int scene)
+    public void RetryFadesIntoTheGameAgainAndHomeFadesToTheMenu(bool home, int scene)
     {
         GameObject square = Stage("Black Square");
         square.Add<GoToMenuOrGame>().inGame = home;
@@ -684,7 +684,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_TheFirstShareAsksPermissionAndSharesAScreenshot_LaterTapsShowTheBannerAndOkShares()
+    public void TheFirstShareAsksPermissionAndSharesAScreenshot_LaterTapsShowTheBannerAndOkShares()
     {
         BuildShare();
         Tap(share);
@@ -714,7 +714,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_OkSharesOnceThePlayerGrantsAPermissionNotYetGiven()
+    public void OkSharesOnceThePlayerGrantsAPermissionNotYetGiven()
     {
         PlayerPrefs.SetInt("GivePermission", 1);
         BuildShare();
@@ -726,7 +726,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_OfflineSharingOnlyShowsAMessage()
+    public void OfflineSharingOnlyShowsAMessage()
     {
         BuildShare();
         Application.internetReachability = NetworkReachability.NotReachable;
@@ -742,7 +742,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G10_TheCameraPlaysTheMusicHandsItOverAndShakes()
+    public void TheCameraPlaysTheMusicHandsItOverAndShakes()
     {
         GameObject rig = Stage("Rig");
         GameObject cam = rig.At(0);
@@ -783,7 +783,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G10_AudioFromAnimPlaysTouchAndAnimationEventSounds()
+    public void AudioFromAnimPlaysTouchAndAnimationEventSounds()
     {
         GameObject button = Stage("Button");
         button.Add<AudioSource>();
@@ -808,7 +808,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G10_BudaBannerShowsTheBeansAndTakesTheParticlesThatFallBelowIt()
+    public void BudaBannerShowsTheBeansAndTakesTheParticlesThatFallBelowIt()
     {
         EncryptedPlayerPrefs.SetInt("BudaBeans", 40);
         EncryptedPlayerPrefs.SetInt("BudaPhase", 1);

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-/// <summary>The main menu (build index 1): jobs M1 to M11.</summary>
+/// <summary>The main menu (build index 1).</summary>
 public class MainMenuTests : SceneTest
 {
     GameObject mainMenu, selectMode, quitGame, settings, logo, background, promo, fade, coinBar;
@@ -82,7 +82,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M1_MenuEntersInTurnShowsTheHighScoreAndConnectsOnline()
+    public void MenuEntersInTurnShowsTheHighScoreAndConnectsOnline()
     {
         EncryptedPlayerPrefs.SetInt("score", 150);
         OpenMenu();
@@ -113,7 +113,7 @@ public class MainMenuTests : SceneTest
     [InlineData(false, 0, NetworkReachability.NotReachable, false, 0)]
     [InlineData(true, 1, NetworkReachability.NotReachable, true, 1)]
     [InlineData(true, 0, NetworkReachability.ReachableViaLocalAreaNetwork, false, 0)]
-    public void M1_GameServicesConnectOnlyWhenOnlineAtFirstOrWhenAskedBefore(bool stored, int connect, NetworkReachability network, bool connected, int pref)
+    public void GameServicesConnectOnlyWhenOnlineAtFirstOrWhenAskedBefore(bool stored, int connect, NetworkReachability network, bool connected, int pref)
     {
         if (stored)
             PlayerPrefs.SetInt("Connect", connect);
@@ -125,7 +125,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M2_PromoOfferShowsOnceAndNoClosesItAndGivesTheMenuBack()
+    public void PromoOfferShowsOnceAndNoClosesItAndGivesTheMenuBack()
     {
         PlayerPrefs.SetInt("FirstBanner", 3);
         StoreAssets();
@@ -145,7 +145,7 @@ public class MainMenuTests : SceneTest
     [Theory]
     [InlineData(true, 450, false)]
     [InlineData(false, 0, true)]
-    public void M2_PromoYesBuysThePackAndClosesOnlyWhenTheBalanceChanges(bool paid, int coins, bool stillOpen)
+    public void PromoYesBuysThePackAndClosesOnlyWhenTheBalanceChanges(bool paid, int coins, bool stillOpen)
     {
         PlayerPrefs.SetInt("FirstBanner", 3);
         UnityEngine.Purchasing.UnityPurchasing.OfferForTest("promo_pack_id", "$0.99");
@@ -161,7 +161,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M3_PlayHidesTheMenuShowsTheModeScreenAndShakesTheCamera()
+    public void PlayHidesTheMenuShowsTheModeScreenAndShakesTheCamera()
     {
         OpenMenu();
         Host.Run(0.6f);
@@ -180,7 +180,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M4_EscapeOpensTheQuitDialogAndNoExitClosesItYesExitQuits()
+    public void EscapeOpensTheQuitDialogAndNoExitClosesItYesExitQuits()
     {
         OpenMenu();
         Host.Run(0.6f);
@@ -212,7 +212,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M4_EscapeIsIgnoredBeforeTheMenuEntersAndWhileTheDialogOpens_ASecondQuitTapIsIgnored()
+    public void EscapeIsIgnoredBeforeTheMenuEntersAndWhileTheDialogOpens_ASecondQuitTapIsIgnored()
     {
         OpenMenu();
         Host.Run(0.3f);
@@ -251,7 +251,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M5_SettingsOpensFromTheMenuAndItsBackButtonReturnsByTapOrEscape()
+    public void SettingsOpensFromTheMenuAndItsBackButtonReturnsByTapOrEscape()
     {
         BuildMenu();
         BuildSettings();
@@ -289,7 +289,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M6_MusicAndEffectsTogglesSetThePrefsColoursAndMixer()
+    public void MusicAndEffectsTogglesSetThePrefsColoursAndMixer()
     {
         BuildMenu();
         BuildSettings();
@@ -319,7 +319,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M6_ThePairsShowTheStoredStateWhenTheyAppear()
+    public void ThePairsShowTheStoredStateWhenTheyAppear()
     {
         BuildMenu();
         BuildSettings();
@@ -337,7 +337,7 @@ public class MainMenuTests : SceneTest
     [InlineData(0, 1, "SfxOff")]
     [InlineData(1, 0, "MusicOff")]
     [InlineData(2, 1, "BothOn")]
-    public void M6_CameraMoveAppliesTheStoredSnapshotAtStart(int sfx, int music, string snapshot)
+    public void CameraMoveAppliesTheStoredSnapshotAtStart(int sfx, int music, string snapshot)
     {
         PlayerPrefs.SetInt("Sfx", sfx);
         PlayerPrefs.SetInt("Music", music);
@@ -347,7 +347,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M7_CreditsGrowOverTheSettingsAndTheirBackButtonShowsSettingsAgain()
+    public void CreditsGrowOverTheSettingsAndTheirBackButtonShowsSettingsAgain()
     {
         BuildMenu();
         BuildSettings();
@@ -389,7 +389,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M8_GoogleConnectTintsByTheConnectionAndTogglesIt()
+    public void GoogleConnectTintsByTheConnectionAndTogglesIt()
     {
         var on = new Material();
         var off = new Material();
@@ -420,7 +420,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M8_LeaderboardsAndAchievementsShowWhenConnectedElseConnectFirst()
+    public void LeaderboardsAndAchievementsShowWhenConnectedElseConnectFirst()
     {
         GameObject boards = Stage("Leaderboards");
         boards.Add<BoxCollider2D>();
@@ -443,7 +443,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M8_OfflineTheServiceButtonsOnlyShowADialog()
+    public void OfflineTheServiceButtonsOnlyShowADialog()
     {
         GameObject google = Stage("Google");
         google.Add<SpriteRenderer>();
@@ -473,7 +473,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M9_MoreGamesOpensTheStoreSearch()
+    public void MoreGamesOpensTheStoreSearch()
     {
         GameObject button = Stage("More Games");
         button.Add<BoxCollider2D>();
@@ -494,7 +494,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M10_RestoreLoadsTheCloudSaveIntoCoinsCharactersAndLevels()
+    public void RestoreLoadsTheCloudSaveIntoCoinsCharactersAndLevels()
     {
         ISN_GameSaves.Instance.SaveGame(System.Text.Encoding.UTF8.GetBytes("250$1,3$1,2"), "KabuSan");
         OpenRestore();
@@ -506,7 +506,7 @@ public class MainMenuTests : SceneTest
     [Theory]
     [InlineData("250$1$1", "999$1$1", "Duplicates 1")]
     [InlineData(null, null, "Failed: The save holds no data")]
-    public void M10_ASaveNameHeldTwiceIsNotLoadedAndAFailedLoadIsLogged(string first, string second, string logged)
+    public void ASaveNameHeldTwiceIsNotLoadedAndAFailedLoadIsLogged(string first, string second, string logged)
     {
         ISN_GameSaves.Instance.SaveGame(first == null ? null : System.Text.Encoding.UTF8.GetBytes(first), "KabuSan");
         if (second != null)
@@ -517,7 +517,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void M11_MenuArtShowsAnOwnedCharacterAndAnOwnedLevelImage()
+    public void MenuArtShowsAnOwnedCharacterAndAnOwnedLevelImage()
     {
         Sprite[] characters = Enumerable.Range(1, 7).Select(i => new Sprite { name = "Character " + i }).ToArray();
         EncryptedPlayerPrefs.SetInt("char4", 1);

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The multiplayer scene (build index 3): jobs P1 to P5, and the swipe plug-in, X1.</summary>
+/// <summary>The multiplayer scene (build index 3), and the swipe plug-in.</summary>
 public class MultiplayerTests : SceneTest
 {
     static readonly int[] Prices = { 0, 100, 200, 350, 500, 750, 1000 };
@@ -195,7 +195,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P1_PlayWithStrangersBringsInCharacterSelectOnTheStrangerPath()
+    public void PlayWithStrangersBringsInCharacterSelectOnTheStrangerPath()
     {
         OpenMultiplayer();
         Host.Run(0.4f);
@@ -215,7 +215,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P1_JoinBringsInCharacterSelectWithTheCodeFieldOnTheJoinPath()
+    public void JoinBringsInCharacterSelectWithTheCodeFieldOnTheJoinPath()
     {
         OpenMultiplayer();
         Assert.True(hostOrJoin.Is("Font Fade In", 1, 0) && maskFriends.Is("Grow", 0) && hostOrJoin.At(1, 0).Tappable());
@@ -241,7 +241,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P2_TheSavedCharacterIsMarkedAndAnOwnedTapSelectsIt()
+    public void TheSavedCharacterIsMarkedAndAnOwnedTapSelectsIt()
     {
         EncryptedPlayerPrefs.SetInt("char3", 1);
         PlayerPrefs.SetInt("PlayerSelected", 3);
@@ -267,7 +267,7 @@ public class MultiplayerTests : SceneTest
     [InlineData(5)]
     [InlineData(6)]
     [InlineData(7)]
-    public void P2_ALockedTileOpensTheBuyBannerFromItsPriceElseTheStore(int id)
+    public void ALockedTileOpensTheBuyBannerFromItsPriceElseTheStore(int id)
     {
         Coins = Prices[id - 1] - 1;
         OpenCharacters();
@@ -286,7 +286,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P2_YesAppliesTheChoiceAndNoOrTheStoresBackGiveTheInputsBack()
+    public void YesAppliesTheChoiceAndNoOrTheStoresBackGiveTheInputsBack()
     {
         Coins = 250;
         OpenCharacters();
@@ -318,7 +318,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P3_ReadyOnTheStrangerPathFadesIntoTheSearch()
+    public void ReadyOnTheStrangerPathFadesIntoTheSearch()
     {
         Coins = 10;
         OpenCharacters();
@@ -344,7 +344,7 @@ public class MultiplayerTests : SceneTest
     [InlineData(true, true, false, false)]
     [InlineData(true, false, true, false)]
     [InlineData(true, false, false, true)]
-    public void P3_HostAndJoinPathsAndSecondMatchesReachTheLobby(bool second, bool stranger, bool host, bool join)
+    public void HostAndJoinPathsAndSecondMatchesReachTheLobby(bool second, bool stranger, bool host, bool join)
     {
         Coins = 50;
         OpenCharacters();
@@ -369,7 +369,7 @@ public class MultiplayerTests : SceneTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void P3_UnderTenCoinsNoTransitionStartsAndNothingIsTaken(bool second)
+    public void UnderTenCoinsNoTransitionStartsAndNothingIsTaken(bool second)
     {
         Coins = 9;
         OpenCharacters();
@@ -389,7 +389,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P3_ReadyHostFades()
+    public void ReadyHostFades()
     {
         GameObject group = Stage("Host Group");
         group.At(0).Add<BoxCollider2D>();
@@ -411,7 +411,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P4_TheSearchShowsTheLobbyAfterThreeSecondsAndItsCountdownFades()
+    public void TheSearchShowsTheLobbyAfterThreeSecondsAndItsCountdownFades()
     {
         EnterLobby();
         Assert.False(lobby.At(2).activeSelf || lobby.At(6).activeSelf);
@@ -437,7 +437,7 @@ public class MultiplayerTests : SceneTest
     [InlineData(3, new[] { 0.9f, 1.8f, 2.7f })]
     [InlineData(4, new[] { 0.45f, 1.35f, 2.25f, 3.15f })]
     [InlineData(5, new[] { 0f, 0.9f, 1.8f, 2.7f, 3.6f })]
-    public void P4_TheLobbyRowSettlesAtItsLayoutAsPlayersComeAndGo(int players, float[] layout)
+    public void TheLobbyRowSettlesAtItsLayoutAsPlayersComeAndGo(int players, float[] layout)
     {
         OpenMultiplayer();
         lobby.SetActive(true);
@@ -467,7 +467,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P5_BackFromTheLobbyReturnsToCharacterSelectOnThePathTaken()
+    public void BackFromTheLobbyReturnsToCharacterSelectOnThePathTaken()
     {
         EnterLobby();
         Host.Run(4.5f);
@@ -490,7 +490,7 @@ public class MultiplayerTests : SceneTest
     [Theory]
     [InlineData(false, true)]
     [InlineData(true, false)]
-    public void P5_BackOnTheHostOrJoinPathMarksThatPathAgain(bool host, bool join)
+    public void BackOnTheHostOrJoinPathMarksThatPathAgain(bool host, bool join)
     {
         OpenMultiplayer();
         lobby.SetActive(true);
@@ -525,7 +525,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P5_BackFromCharacterSelectOnTheStrangerPathReturnsToTheModeScreen()
+    public void BackFromCharacterSelectOnTheStrangerPathReturnsToTheModeScreen()
     {
         OpenMultiplayer();
         hostOrJoin.SetActive(false);
@@ -544,7 +544,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P5_BackFromCharacterSelectOnTheJoinPathReturnsToTheHostOrJoinScreen()
+    public void BackFromCharacterSelectOnTheJoinPathReturnsToTheHostOrJoinScreen()
     {
         OpenMultiplayer();
         Tap(hostOrJoin.At(1, 0));
@@ -559,7 +559,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void P5_BackToTheModeMenu()
+    public void BackToTheModeMenu()
     {
         GameObject menu = Stage("Host Or Join");
         GameObject back = Button(menu.At(0, 0), true);
@@ -581,7 +581,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void X1_TheNativeSwipeMessageRaisesOnSwipeAndTheRecognizerSurvivesSceneLoads()
+    public void TheNativeSwipeMessageRaisesOnSwipeAndTheRecognizerSurvivesSceneLoads()
     {
         ISN_GestureRecognizer recognizer = ISN_GestureRecognizer.Instance;
         var swipes = new System.Collections.Generic.List<ISN_SwipeDirection>();

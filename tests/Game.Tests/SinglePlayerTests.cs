@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The single player menus (build index 1): jobs S1 to S8.</summary>
+/// <summary>The single player menus (build index 1).</summary>
 public class SinglePlayerTests : SceneTest
 {
     static readonly int[] CharacterPrices = { 0, 100, 200, 350, 500, 750, 1000 };
@@ -241,7 +241,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S1_ModeSelectLeadsToCharacterSelectAndBackLeadsToTheMainMenu()
+    public void ModeSelectLeadsToCharacterSelectAndBackLeadsToTheMainMenu()
     {
         OpenMenus();
         Assert.False(characterSelect.activeSelf || levelSelect.activeSelf);
@@ -272,7 +272,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S2_EntranceAnimationEventsDoWhatTheirNamesSay()
+    public void EntranceAnimationEventsDoWhatTheirNamesSay()
     {
         GameObject forestParent = Stage("Forest Parent");
         GameObject cave = Stage("Cave Parent").At(0);
@@ -331,7 +331,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S3_CharacterSelectShowsOwnershipSelectsOwnedAndOpensLoreForLocked()
+    public void CharacterSelectShowsOwnershipSelectsOwnedAndOpensLoreForLocked()
     {
         EncryptedPlayerPrefs.SetInt("char4", 1);
         OpenMenus();
@@ -366,7 +366,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S3_CharacterOneIsAlwaysOwnedAndBackOrEscapeReturnsToModeSelect()
+    public void CharacterOneIsAlwaysOwnedAndBackOrEscapeReturnsToModeSelect()
     {
         OpenMenus();
         EnterCharacterSelect();
@@ -387,7 +387,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S3_InfoOpensTheLoreAtCharacterOneWithoutBuyControls()
+    public void InfoOpensTheLoreAtCharacterOneWithoutBuyControls()
     {
         OpenMenus();
         EnterCharacterSelect();
@@ -407,7 +407,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S4_LoreArrowsStepWithWrapAndBackClosesThePanel()
+    public void LoreArrowsStepWithWrapAndBackClosesThePanel()
     {
         EncryptedPlayerPrefs.SetInt("char7", 1);
         OpenMenus();
@@ -441,7 +441,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S5_BuyingACharacterTakesItsPriceAndUnlocksItsTile()
+    public void BuyingACharacterTakesItsPriceAndUnlocksItsTile()
     {
         Coins = 260;
         OpenMenus();
@@ -466,7 +466,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S5_NoClosesThePurchaseDialogAndGivesTheLoreControlsBack()
+    public void NoClosesThePurchaseDialogAndGivesTheLoreControlsBack()
     {
         Coins = 100;
         OpenMenus();
@@ -490,7 +490,7 @@ public class SinglePlayerTests : SceneTest
     [InlineData(5)]
     [InlineData(6)]
     [InlineData(7)]
-    public void S5_CharacterPricesOneCoinShortOpensTheStoreAndTheExactPriceBuys(int id)
+    public void CharacterPricesOneCoinShortOpensTheStoreAndTheExactPriceBuys(int id)
     {
         int price = CharacterPrices[id - 1];
         Coins = price - 1;
@@ -513,7 +513,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S6_LevelsSelectOwnedAndBuyLockedWithCoins()
+    public void LevelsSelectOwnedAndBuyLockedWithCoins()
     {
         EncryptedPlayerPrefs.SetInt("level3", 1);
         Coins = 150;
@@ -551,7 +551,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S6_LevelBackLeavesByTapOrEscapeOnlyWhileNoOverlayIsOpen()
+    public void LevelBackLeavesByTapOrEscapeOnlyWhileNoOverlayIsOpen()
     {
         OpenMenus();
         levelSelect.SetActive(true);
@@ -574,7 +574,7 @@ public class SinglePlayerTests : SceneTest
     [InlineData(4)]
     [InlineData(5)]
     [InlineData(6)]
-    public void S6_LevelPricesOneCoinShortOpensTheStoreAndTheExactPriceBuys(int id)
+    public void LevelPricesOneCoinShortOpensTheStoreAndTheExactPriceBuys(int id)
     {
         int price = LevelPrices[id - 1];
         Coins = price - 1;
@@ -596,7 +596,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void S7_HowToPlayPicksTheFirstCharacterAndLevelAndAsksForTheTutorial()
+    public void HowToPlayPicksTheFirstCharacterAndLevelAndAsksForTheTutorial()
     {
         Singleton<CharacterSingleton>.Instance.character.selected = 5;
         Singleton<LevelSingleton>.Instance.level.selected = 4;
@@ -616,7 +616,7 @@ public class SinglePlayerTests : SceneTest
     [Theory]
     [InlineData(false, 2)]
     [InlineData(true, 3)]
-    public void S8_TheFadesEndLoadsTheGameOrMultiplayerAndKeepsTheChoice(bool multiplayer, int scene)
+    public void TheFadesEndLoadsTheGameOrMultiplayerAndKeepsTheChoice(bool multiplayer, int scene)
     {
         Singleton<CharacterSingleton>.Instance.character.selected = 4;
         GameObject blackFade = Stage("Black Fade");
@@ -641,7 +641,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void T1_TheCoinBarOpensTheStoreOverCharactersAndItsBackButtonGivesThemBack()
+    public void TheCoinBarOpensTheStoreOverCharactersAndItsBackButtonGivesThemBack()
     {
         OpenMenus();
         EnterCharacterSelect();
@@ -665,7 +665,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void T1_OverLevelsTheStoreLocksTheLevelsAndEscapeGivesThemBack()
+    public void OverLevelsTheStoreLocksTheLevelsAndEscapeGivesThemBack()
     {
         OpenMenus();
         levelSelect.SetActive(true);
@@ -686,7 +686,7 @@ public class SinglePlayerTests : SceneTest
     }
 
     [Fact]
-    public void T1_TheStoreOpenedFromTheLoreGivesTheLoreButtonsBack()
+    public void TheStoreOpenedFromTheLoreGivesTheLoreButtonsBack()
     {
         OpenMenus();
         EnterCharacterSelect();

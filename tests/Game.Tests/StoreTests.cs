@@ -5,7 +5,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>The coin store in the game (build index 2): jobs T1 to T3.</summary>
+/// <summary>The coin store in the game (build index 2).</summary>
 public class StoreTests : SceneTest
 {
     public StoreTests() : base(2) { }
@@ -26,7 +26,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T1_InTheGameTheCoinBarOpensTheStoreAndItsBackButtonClosesIt()
+    public void InTheGameTheCoinBarOpensTheStoreAndItsBackButtonClosesIt()
     {
         GameObject ads = Stage("Advertisements");
         ads.At(1, 0).Add<BoxCollider2D>();
@@ -73,7 +73,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T1_TheBalanceLabelFollowsTheCoinsUpTo9999AndTheIconFollowsItsWidth()
+    public void TheBalanceLabelFollowsTheCoinsUpTo9999AndTheIconFollowsItsWidth()
     {
         Coins = 12;
         GameObject label = Stage("Quantity");
@@ -103,7 +103,7 @@ public class StoreTests : SceneTest
     [InlineData(2, "coins_450_id", 450)]
     [InlineData(3, "coins_800_id", 800)]
     [InlineData(4, "coins_1500_id", 1500)]
-    public void T2_APaidCoinPackShowsItsPriceAndCreditsItsCoinsOnce(int pack, string product, int coins)
+    public void APaidCoinPackShowsItsPriceAndCreditsItsCoinsOnce(int pack, string product, int coins)
     {
         UnityPurchasing.OfferForTest(product, "$" + pack + ".99");
         UnityPurchasing.PayForTest(true);
@@ -117,7 +117,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T2_AnUnpaidPurchaseCreditsNothingAndAProductTheStoreCantSellShowsADash()
+    public void AnUnpaidPurchaseCreditsNothingAndAProductTheStoreCantSellShowsADash()
     {
         UnityPurchasing.OfferForTest("coins_450_id", "$0.99");
         StoreAssets();
@@ -132,7 +132,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T2_WithoutAdsTheFreeCoinsComeEveryFourHoursWithACountdown()
+    public void WithoutAdsTheFreeCoinsComeEveryFourHoursWithACountdown()
     {
         EncryptedPlayerPrefs.SetInt("NoMoreAds", 1);
         StoreAssets();
@@ -156,7 +156,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T2_FreeCoinsUnlockOnceTheStoredWaitHasPassed()
+    public void FreeCoinsUnlockOnceTheStoredWaitHasPassed()
     {
         EncryptedPlayerPrefs.SetInt("NoMoreAds", 1);
         PlayerPrefs.SetString("FinalTime", DateTime.Now.AddMinutes(-1).ToString(CultureInfo.InvariantCulture));
@@ -174,7 +174,7 @@ public class StoreTests : SceneTest
     [Theory]
     [InlineData(ShowResult.Finished, 10)]
     [InlineData(ShowResult.Skipped, 0)]
-    public void T2_WithAdsTheFreeCoinsComeOnlyFromAFinishedAd(ShowResult result, int coins)
+    public void WithAdsTheFreeCoinsComeOnlyFromAFinishedAd(ShowResult result, int coins)
     {
         StoreAssets();
         GameObject button = StorePack(1);
@@ -192,7 +192,7 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
-    public void T2_OfflineEveryPackOnlyShowsAMessage()
+    public void OfflineEveryPackOnlyShowsAMessage()
     {
         UnityPurchasing.OfferForTest("coins_450_id", "$0.99");
         UnityPurchasing.PayForTest(true);
@@ -212,7 +212,7 @@ public class StoreTests : SceneTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void T3_NoAdsBuysAdRemovalAndShrinksOnceGranted(bool paid)
+    public void NoAdsBuysAdRemovalAndShrinksOnceGranted(bool paid)
     {
         UnityPurchasing.OfferForTest("nomoreads_id", "$1.99");
         UnityPurchasing.PayForTest(paid);
